@@ -1,0 +1,16 @@
+using EvsaRia;
+using UnityEngine;
+
+/// <summary>
+/// Has no behaviour.
+/// </summary>
+public class GameOnlineRewardWindow : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+namespace People
+{
+    /// <summary>
+    /// Adds nothing. It only acts as a pass-through link in the chain.
+    /// </summary>
+    public class PeopleSelect : PeopleBase
+    {
+    }
+}

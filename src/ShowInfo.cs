@@ -1,0 +1,43 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Single on-screen message queue. Messages are spaced at least InfoMinDelta apart: three calls at
+/// time 10 get show times 10, 10.5 and 11.
+/// </summary>
+public class ShowInfo : SingleMono<ShowInfo>
+{
+    public override SingleMode singleMode => SingleMode.Replace_Old2New;
+
+    class InfoStackStr
+    {
+        public string info;
+        public float showTime;
+    }
+    public GameObject prefab;
+    float InfoMinDelta = 0.5f;
+    float lastInfoTime;
+    Queue<InfoStackStr> infoStack = new Queue<InfoStackStr>(10);
+    public void Show(string info)
+    {
+        var t = Time.time;
+        if (t - lastInfoTime < InfoMinDelta) t = lastInfoTime + InfoMinDelta;
+        infoStack.Enqueue(new InfoStackStr() { info = info, showTime = t });
+        lastInfoTime = t;
+    }
+    private void Update()
+    {
+        if (infoStack.Count == 0) return;
+        // At most one message is spawned per frame, and only once its scheduled time has passed.
+        if (infoStack.Peek().showTime > Time.time) return;
+        var t = Instantiate(prefab, transform);
+        t.GetComponentInChildren<Text>().text = infoStack.Dequeue().info;
+        t.gameObject.SetActive(true);
+    }
+    [ContextMenu("Test")]
+    public void Test()
+    {
+        Show("Test");
+    }
+}
