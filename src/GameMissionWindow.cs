@@ -117,7 +117,7 @@ public class GameMissionWindow : GameMissionWindowBase<GameMissionWindow>
     bool newDayMissions;
     internal int dayCur;
     public void ToMenu() {
-        GameWindowManager.ShowWindowManaged(SingleMono<GameMenuWindow>.Instance, layerIndex: 1);
+        GameWindowManager.ShowWindowManaged(SingleMono<GameMenuWindow>.Instance, showEffectIndex: 1);
     }
 
     public void AddMissionProcess(GameMissionItem.CountType t, int v) {

@@ -155,7 +155,7 @@ public class GameSkinWindow : GameWindowBase<GameSkinWindow>
     }
 
     public void ToMenu() {
-        GameWindowManager.ShowWindowManaged(SingleMono<GameMenuWindow>.Instance, layerIndex: 1);
+        GameWindowManager.ShowWindowManaged(SingleMono<GameMenuWindow>.Instance, showEffectIndex: 1);
         TJGsa.Event(new TJGsa.Param() {
             id = "return",
             dic = {

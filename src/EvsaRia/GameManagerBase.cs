@@ -24,6 +24,7 @@ namespace EvsaRia
         {
             SDKFunc,
             Development,
+            R20200728,
         }
         [Tooltip("Development模式下 广告按钮直接发放奖励 并且新玩家会有大量初始资源")] 
         public RunMode runMode;

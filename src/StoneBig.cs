@@ -1,0 +1,6 @@
+/// <summary>
+/// The big stone that GameConfig names.
+/// </summary>
+public class StoneBig : Stone
+{
+}

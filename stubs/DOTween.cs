@@ -1,0 +1,7 @@
+// Stand-in for DG.Tweening: the project names the namespace and calls nothing in it.
+namespace DG.Tweening
+{
+    static class DOTween
+    {
+    }
+}
