@@ -261,6 +261,7 @@ namespace UnityEngine
     public class AnimationCurve
     {
         public Keyframe[] keys;
+        public AnimationCurve() => keys = new Keyframe[0];
         public AnimationCurve(params Keyframe[] keys) => this.keys = keys;
 
         public float Evaluate(float time)

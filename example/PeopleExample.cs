@@ -1,0 +1,6 @@
+public static class PeopleExample
+{
+    public static void Run()
+    {
+    }
+}
