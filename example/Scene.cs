@@ -23,8 +23,8 @@ public static class Scene
         root.SetActive(false);
         prefabs = Obj("Prefabs", null).transform;
         prefabs.gameObject.SetActive(false);
-        windowController = Controller(new[] { "Show0", "Show1", "Show2" }.Select(n => Clip(n, 0.1f)).Concat(
-            new[] { "Close0", "Close1", "Close2" }.Select(n => Clip(n, 0.1f, ("CloseNow", 0.1f)))).ToArray());
+        windowController = Controller(new[] { "Show0", "Show1", "Show2" }.Select(n => Clip(n, 0.05f)).Concat(
+            new[] { "Close0", "Close1", "Close2" }.Select(n => Clip(n, 0.05f, ("CloseNow", 0.05f)))).ToArray());
 
         var gm = GameManagerObject(root.transform, runMode);
         var camera = Obj("Main Camera", root.transform, typeof(Camera), typeof(CameraControl));

@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A game started the way the example starts it, with PlayerPrefs in a temporary file.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected Game game;
+    protected static GameManager Gm => GameManager.Instance;
+    protected static SaveData2 Save => Gm.saveData;
+    protected static Player Player => Player.Instance;
+
+    protected GameTest()
+    {
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid() + ".json");
+        UnityEngine.Random.InitState(3);
+    }
+
+    protected string Start(GameManager.RunMode mode = GameManager.RunMode.SDKFunc)
+    {
+        // A scene loaded again in one process would find the old windows in this static list.
+        GameWindowManager.windowList.Clear();
+        game = new Game(mode);
+        return game.Screen();
+    }
+
+    /// <summary>
+    /// The player comes back the same day, with the save that edit changed.
+    /// </summary>
+    protected string Restart(Action<SaveData2> edit = null, GameManager.RunMode mode = GameManager.RunMode.SDKFunc)
+    {
+        edit?.Invoke(Save);
+        Save.Save();
+        return Start(mode);
+    }
+
+    /// <summary>
+    /// A player who has done the tutorial, back on the same day.
+    /// </summary>
+    protected string Veteran(Action<SaveData2> edit = null, GameManager.RunMode mode = GameManager.RunMode.SDKFunc)
+    {
+        Start(mode);
+        return Restart(sd =>
+        {
+            sd.newPlayerHelpFin = true;
+            edit?.Invoke(sd);
+        }, mode);
+    }
+
+    protected string Do(string action) => game.Do(action);
+
+    protected static MapManager CurrentMap => MapLoader.Instance.mapIns[Gm.mapIndexInLevel].GetComponent<MapManager>();
+
+    /// <summary>
+    /// Taps whenever the orbiting saw stands over land nearer to the grass left than the pivot is,
+    /// until the condition holds.
+    /// </summary>
+    protected void AutoPlay(Func<bool> until, float seconds = 300)
+    {
+        for (float t = 0; t < seconds && !until(); t += Game.Frame)
+        {
+            game.Run(Game.Frame);
+            if (Player.touchLock.Count > 0 || !Playing || Gm.mapIndexInLevel >= MapLoader.Instance.mapIns.Count) continue;
+            var grass = CurrentMap.lands.Where(l => !l.triggered).Select(l => l.transform.position + Vector3.up).ToList();
+            if (grass.Count == 0) continue;
+            Vector3 orbiting = (Player.aCenter ? Player.B : Player.A).position, pivot = (Player.aCenter ? Player.A : Player.B).position;
+            if (grass.Min(g => Vector3.Distance(g, orbiting)) < grass.Min(g => Vector3.Distance(g, pivot)) - 0.5f
+                && Physics.OverlapSphere(orbiting + Vector3.down, 0.05f, Player.touchCheckLayer).Length > 0) Do("tap");
+        }
+        Assert.True(until(), "auto play did not get there");
+    }
+
+    protected static bool Playing => Windows.SequenceEqual(new[] { "Playing" });
+
+    protected static string[] Windows => GameObject.FindObjectsOfType<CloseWindow>()
+        .Where(w => w.transform.Find("WindowIns").gameObject.activeSelf).Select(w => w.name).ToArray();
+
+    public void Dispose()
+    {
+        Engine.Reset();
+        File.Delete(PlayerPrefs.path);
+    }
+}
