@@ -29,8 +29,6 @@ public class GamePassWindow : GameWindowBase<GamePassWindow>
     }
     public void ToMenu()
     {
-        SingleMono<GameManager>.Instance.ToMenu(0);
-
         // The level score counts toward missions, and it is saved only when it beats the stored
         // best.
         SaveData2 sd = SingleMono<GameManager>.Instance.saveData;
@@ -40,6 +38,7 @@ public class GamePassWindow : GameWindowBase<GamePassWindow>
             sd.maxScore = SingleMono<GameManager>.Instance.ScoreInCurLevel;
             sd.Save(); 
         }
+        SingleMono<GameManager>.Instance.ToMenu(0);
         TJGsa.Event(new TJGsa.Param()
         {
             id = "return",

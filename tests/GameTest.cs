@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -24,8 +25,9 @@ public abstract class GameTest : IDisposable
 
     protected string Start(GameManager.RunMode mode = GameManager.RunMode.SDKFunc)
     {
-        // A scene loaded again in one process would find the old windows in this static list.
+        // A new launch: no windows of the last one in the static list, and the config asset as shipped.
         GameWindowManager.windowList.Clear();
+        typeof(SingletonConfigInResource<GameConfig>).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         game = new Game(mode);
         return game.Screen();
     }
@@ -74,6 +76,56 @@ public abstract class GameTest : IDisposable
                 && Physics.OverlapSphere(orbiting + Vector3.down, 0.05f, Player.touchCheckLayer).Length > 0) Do("tap");
         }
         Assert.True(until(), "auto play did not get there");
+    }
+
+    /// <summary>
+    /// Waits until the orbiting saw stands over no land, and taps.
+    /// </summary>
+    protected void Miss()
+    {
+        for (int i = 0; i < 3000 && (Player.touchLock.Count > 0 || OverLand()); i++) game.Run(Game.Frame);
+        Do("tap");
+    }
+
+    protected static bool OverLand() =>
+        Physics.OverlapSphere((Player.aCenter ? Player.B : Player.A).position + Vector3.down, 0.05f, Player.touchCheckLayer).Length > 0;
+
+    protected void WaitFor(Func<bool> condition, float seconds = 30)
+    {
+        for (float t = 0; t < seconds && !condition(); t += Game.Frame) game.Run(Game.Frame);
+        Assert.True(condition(), "waited in vain");
+    }
+
+    /// <summary>
+    /// What the stand-ins print while the action runs.
+    /// </summary>
+    protected static string Printed(Action action)
+    {
+        var old = Console.Out;
+        var writer = new StringWriter();
+        Console.SetOut(writer);
+        try
+        {
+            action();
+        }
+        finally
+        {
+            Console.SetOut(old);
+        }
+        return writer.ToString();
+    }
+
+    /// <summary>
+    /// The messages on the screen an action printed and those that pop up within two seconds.
+    /// </summary>
+    protected string[] Messages(string screen = "")
+    {
+        for (int i = 0; i < 8; i++)
+        {
+            game.Run(0.25f);
+            screen += "\n" + game.Screen();
+        }
+        return screen.Split('\n').Where(l => l.StartsWith("message: ")).Select(l => l.Substring(9)).ToArray();
     }
 
     protected static bool Playing => Windows.SequenceEqual(new[] { "Playing" });
