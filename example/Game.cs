@@ -196,7 +196,8 @@ public class Game
         var animator = t.GetComponent<Animator>();
         var state = animator?.runtimeAnimatorController?.animationClips.FirstOrDefault(c => animator.GetCurrentAnimatorStateInfo(0).IsName(c.name));
         var text = t.GetComponent<Text>();
-        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text) && state?.name != "Close") tokens.Add(text.text.Replace("\r\n", " ").Replace("\n", " "));
+        if (text != null && state?.name == "Close") return;
+        if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) tokens.Add(text.text.Replace("\r\n", " ").Replace("\n", " "));
         else if (state != null) tokens.Add("{" + state.name + "}");
         var image = t.GetComponent<Image>();
         if (image != null && t.GetComponent<Selectable>() == null)

@@ -92,7 +92,6 @@ namespace UnityEngine
         public AnimationClip clip;
         string playing;
 
-        public bool isPlaying => playing != null;
         public bool IsPlaying(string name) => playing == name;
         public bool Play() => Play(clip?.name ?? "");
 

@@ -55,14 +55,13 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
-        public float mass = 1;
         public Vector2 velocity;
         public float angularVelocity;
 
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             float dt = mode == ForceMode2D.Impulse ? 1 : Time.deltaTime;
-            velocity = new Vector2(velocity.x + force.x * dt / mass, velocity.y + force.y * dt / mass);
+            velocity = new Vector2(velocity.x + force.x * dt, velocity.y + force.y * dt);
         }
     }
 

@@ -19,7 +19,6 @@ namespace UnityEngine
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         public void SetColor(string name, Color value) => values[name] = value;
         public void SetVector(string name, Vector4 value) => values[name] = value;
-        public Color GetColor(string name) => values.TryGetValue(name, out var v) ? (Color)v : default;
     }
 
     [System.Serializable]
@@ -94,8 +93,10 @@ namespace UnityEngine
         }
 
         public CollisionModule collision { get; } = new CollisionModule();
-        public bool isPlaying { get; private set; }
-        public void Play() => isPlaying = true;
+
+        public void Play()
+        {
+        }
     }
 
     public class AudioSource : Behaviour

@@ -13,7 +13,6 @@ namespace UnityEngine
         [SerializeField] Vector3 ls = Vector3.one;
 
         public Vector3 localPosition { get => lp; set => lp = value; }
-        public Quaternion localRotation { get => lr; set => lr = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
         public Transform parent { get => parentT; set => SetParent(value); }
         public int childCount => children.Count;
