@@ -29,6 +29,7 @@ public class ToolTests : GameTest
             Do("tap");
         }
         Touch("toOpenPackage");
+        Assert.True(CurrentMap.CanDestroyStones());
         Touch("toTapDestroy");
         Assert.False(CurrentMap.CanDestroyStones());
         Touch("toTapClear");
