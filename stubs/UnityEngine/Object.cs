@@ -58,7 +58,6 @@ namespace UnityEngine
                 .SelectMany(g => g.components.OfType<T>()).ToArray();
         }
 
-        public override string ToString() => name;
     }
 
     public sealed class GameObject : Object
