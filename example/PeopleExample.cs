@@ -42,6 +42,7 @@ public static class PeopleExample
         var stars = Enumerable.Range(1, 3).Select(i => Obj("Star" + i, root)).ToList();
         stars.ForEach(s => s.SetActive(false));
         var lights = Enumerable.Range(1, 2).Select(i => Obj("Light" + i, root, typeof(Camera)).GetComponent<Camera>()).ToList();
+        lights[1].enabled = false;
         var steps = Enumerable.Range(1, 3).Select(i => Obj("Step" + i, root)).ToList();
         steps[0].AddComponent<People_T_Enable>();
         Set(steps[0].AddComponent<PeopleDebug>(), "info", "Step1: its People_T_Enable chain ran");
@@ -61,7 +62,7 @@ public static class PeopleExample
             typeof(PeopleImageProcess), typeof(PeopleSpriteRenderer), typeof(PeopleButton), typeof(PeopleForce2D));
 
         var intro = Obj("Intro", root, typeof(People_T_Start), typeof(PeopleDebug), typeof(PeopleGameObject), typeof(PeopleGameObjectSelect),
-            typeof(PeopleObject), typeof(PeopleObjectSelect), typeof(PeopleDelay), typeof(PeopleGameObjectProcess), typeof(PeopleDestroy),
+            typeof(PeopleObject), typeof(PeopleDelay), typeof(PeopleObjectSelect), typeof(PeopleGameObjectProcess), typeof(PeopleDestroy),
             typeof(PeopleInstantiate), typeof(PeopleSetPos), typeof(PeopleTransformProcess), typeof(PeopleAnalysis), typeof(PeopleEvent));
         Set(intro.GetComponent<PeopleDebug>(), "info", "Intro: chain 1 starts");
         intro.GetComponent<PeopleGameObject>().targets = new List<GameObject> { lamp };
@@ -113,7 +114,7 @@ public static class PeopleExample
         var force = visuals.GetComponent<PeopleForce2D>();
         (force.targets, force.force, force.setAngularVelocity, force.angularVelocity) = (new List<Rigidbody2D> { ball.GetComponent<Rigidbody2D>() }, 4, true, 90);
 
-        var goal = Obj("Goal", root, typeof(BoxCollider2D), typeof(People_T_Physics2D), typeof(PeopleDebug), typeof(PeopleGameObject), typeof(PeopleSelect));
+        var goal = Obj("Goal", root, typeof(BoxCollider2D), typeof(People_T_Physics2D), typeof(PeopleDebug), typeof(PeopleGameObject), typeof(PeopleSelect), typeof(PeopleDestroy));
         goal.transform.position = new Vector3(0, 3, 0);
         goal.GetComponent<BoxCollider2D>().isTrigger = true;
         var trigger = goal.GetComponent<People_T_Physics2D>();

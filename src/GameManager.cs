@@ -189,13 +189,13 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
     public void LevelFailWaitRelive()
     {
         var param = new TJGsa.Param();
-        TJGsa.Event(param);
         // No revive left, or tutorial not finished: the level ends straight away.
         if (reliveChanceLeft <=0||!saveData.newPlayerHelpFin)
         {
             LevelFail();
             param.id =  "score";
             param.dic["sceondscore"] = ScoreInCurLevel.ToString();
+            TJGsa.Event(param);
             return;
         }
         else
@@ -203,6 +203,7 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
             param.id = "score";
             param.dic["score"] = ScoreInCurLevel.ToString();
         }
+        TJGsa.Event(param);
         // Spends one revive before the window opens.
         reliveChanceLeft--;
         GameWindowManager.ShowWindowManaged(SingleMono<GameReliveWindow>.Instance,false, 2);

@@ -143,9 +143,10 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
     public override void Show(int effectIndex)
     {
         base.Show(effectIndex);
-        // Stopping all coroutines also kills the fever and tool timers, so those coroutine fields
-        // can still hold stopped handles afterwards.
+        // Stopping all coroutines also kills the fever and tool timers, so the tools end with them.
         StopAllCoroutines();
+        ToolDoubleBreak();
+        ToolMoneyBreak();
         newPlayerHelpC=StartCoroutine(NewPlayerHelp());
 
         FreshToolItemCount();

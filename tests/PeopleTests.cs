@@ -53,7 +53,7 @@ public class PeopleTests : IDisposable
     [Fact]
     public void ChainRunsItsEnabledStepsInOrderFromEachTrigger()
     {
-        var start = Obj("Start", typeof(People_T_Start));
+        var start = Obj("Start", typeof(People_T_Start), typeof(PeopleSelect));
         Logging(start, "a");
         Logging(start, "skipped").enabled = false;
         Logging(start, "b");

@@ -158,7 +158,7 @@ public class PlayTests : GameTest
     {
         Veteran();
         Do("click PlayGame");
-        Miss();
+        Assert.Matches(@"\[analytics\] event score \{score=\d+\}", Printed(Miss));
         Assert.Contains("Relive", Windows);
         Assert.Contains("CountDown: 5", game.Screen());
         Assert.Contains("金币不足", Messages(Do("click ReliveByMoney")));
@@ -173,12 +173,20 @@ public class PlayTests : GameTest
     [Fact]
     public void ReviveByCoinsOrAdThenNoReviveLeftAndEverySecondFailureShowsAnAd()
     {
-        Veteran(sd => sd.Money = 150);
+        Veteran(sd =>
+        {
+            sd.Money = 150;
+            sd.ToolItemPackage = new[] { 0, 0, 0, 1, 0 };
+        });
         Do("click PlayGame");
+        Do("click Double");
         Miss();
         Do("click ReliveByMoney");
         Assert.Equal(50, Save.Money);
         Assert.True(Playing);
+        int before = Gm.ScoreInCurLevel;
+        CurrentMap.lands.First(l => !l.triggered).Cut();
+        Assert.Equal(before + 1, Gm.ScoreInCurLevel);
         game.Run(2.5f);
         Assert.DoesNotContain("interstitial", Printed(Miss));
         Assert.Contains("Over", Windows);

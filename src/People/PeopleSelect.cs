@@ -6,5 +6,10 @@ namespace People
     /// </summary>
     public class PeopleSelect : PeopleBase
     {
+        public override void Enter()
+        {
+            base.Enter();
+            Exit();
+        }
     }
 }
