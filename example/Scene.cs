@@ -194,6 +194,8 @@ public static class Scene
         w.MaskImg.gameObject.AddComponent<Animator>().runtimeAnimatorController = Controller(steps.Select(s => (s, s)).ToArray(), steps.Select(s => Clip(s, 0.2f)).ToArray());
         w.MaskImg.gameObject.SetActive(false);
         Btn(w.MaskImg, "OnFunButtonTouch", w);
+        Btn(ins, "ToMenu", w);
+        Btn(ins, "GameOver", w);
     }
 
     static Image TimeBar(Transform ins, string name)
@@ -402,17 +404,21 @@ public static class Scene
         cfg.Grass = new[] { Prefab("Grass0"), Prefab("Grass1") };
         var land = Prefab("Land", typeof(LandObj));
         land.layer = LandLayer;
-        land.AddComponent<BoxCollider>();
+        land.AddComponent<BoxCollider>().isTrigger = true;
         cfg.land = land.GetComponent<LandObj>();
         var stone = Prefab("Stone", typeof(Stone));
         stone.tag = "Stone";
-        stone.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1, 0.8f);
+        var stoneCollider = stone.AddComponent<BoxCollider>();
+        stoneCollider.size = new Vector3(0.8f, 1, 0.8f);
+        stoneCollider.isTrigger = true;
         cfg.stone = stone.GetComponent<Stone>();
         var seed = Prefab("Seed", typeof(Seed));
         Obj("Mesh", seed.transform, typeof(MeshRenderer));
         cfg.seed = seed.GetComponent<Seed>();
         var flower = Prefab("Flower", typeof(Flower));
-        flower.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1, 0.8f);
+        var flowerCollider = flower.AddComponent<BoxCollider>();
+        flowerCollider.size = new Vector3(0.8f, 1, 0.8f);
+        flowerCollider.isTrigger = true;
         flower.GetComponent<Flower>().pickUpEffect = Prefab("FlowerPickUp");
         cfg.flower = flower.GetComponent<Flower>();
         cfg.bladeParticle = Prefab("BladeParticle", typeof(ParticleSystem)).GetComponent<ParticleSystem>();

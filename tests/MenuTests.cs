@@ -112,7 +112,7 @@ public class MenuTests : GameTest
         Do("click Double");
         Do("click Buy");
         AutoPlay(() => Windows.Contains("Pass"));
-        Do("click ToMenu");
+        Do("click Pass/ToMenu");
         var screen = Do("click ToMission");
         Assert.Contains("完成1大关 x1 1/1", screen);
         Assert.Contains("花费100金币 x200 350/100", screen);
@@ -144,7 +144,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void SettingsTurnMusicAndVibrationOffAndLeadToHelp()
+    public void SettingsTurnMusicAndVibrationOffForGood()
     {
         Veteran();
         Do("click OpenSetting");
@@ -162,7 +162,6 @@ public class MenuTests : GameTest
             game.Run(3);
         });
         Assert.DoesNotContain("[vibrate]", played);
-        Do("click ToMenu");
     }
 
     [Fact]

@@ -222,6 +222,18 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void PlayWindowLeavesForTheMenuOrGivesTheLevelUp()
+    {
+        Veteran();
+        Do("click PlayGame");
+        Do("click ToMenu");
+        Assert.Equal(new[] { "Menu" }, Windows);
+        Do("click PlayGame");
+        Assert.Contains("level fail Level1", Printed(() => Do("click GameOver")));
+        Assert.Equal(new[] { "Over" }, Windows);
+    }
+
+    [Fact]
     public void PassedLevelContinuesToTheNextOrCountsTheScoreOnTheWayToTheMenu()
     {
         Veteran(sd => sd.curLevel = 2);
@@ -233,7 +245,7 @@ public class PlayTests : GameTest
         Assert.Equal(0, Gm.mapIndexInLevel);
         AutoPlay(() => Windows.Contains("Pass"));
         int score = Gm.ScoreInCurLevel;
-        Do("click ToMenu");
+        Do("click Pass/ToMenu");
         Assert.Equal(score, Save.maxScore);
         Do("click ToMission");
         Assert.Contains($"{score}/500", game.Screen());

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's physics: box and sphere colliders (and the 2D kinds in the XY
-// plane) tested for overlap in world space, trigger and collision messages where one side has a
-// rigidbody, OverlapSphere, and 2D impulses. Only what the project and the example call.
+// plane) tested for overlap in world space, trigger messages where one side has a rigidbody and
+// one collider is a trigger, 2D collision messages, OverlapSphere, and 2D impulses. Only what the project and the example call.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -186,9 +186,8 @@ namespace UnityEngine
             if (body != null && body.gameObject != self.gameObject) targets.Add(body.gameObject);
             foreach (var g in targets)
             {
-                if (!(self is Collider2D)) Engine.SendToObject(g, "OnTriggerEnter", other);
-                else if (self.isTrigger || other.isTrigger) Engine.SendToObject(g, "OnTriggerEnter2D", other);
-                else Engine.SendToObject(g, "OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
+                if (self.isTrigger || other.isTrigger) Engine.SendToObject(g, self is Collider2D ? "OnTriggerEnter2D" : "OnTriggerEnter", other);
+                else if (self is Collider2D) Engine.SendToObject(g, "OnCollisionEnter2D", new Collision2D { gameObject = other.gameObject });
             }
         }
     }
