@@ -4,8 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// Builds a map from rows of characters separated by ',': '#' land, '.' no land, 'S' the start
-/// (land), 'F' a flower spot (land). Column x lies along +x and row n along -z, one unit apart.
-/// Stones go on land other than the start and the flower spots.
+/// (land), 'F' a flower spot (land), 'N' land that gets no stone. Column x lies along +x and row n
+/// along -z, one unit apart. Stones go on '#' land only.
 /// </summary>
 public class MakeLandMap : MonoBehaviour
 {
@@ -37,7 +37,7 @@ public class MakeLandMap : MonoBehaviour
                 land.mapManager = mapManager;
                 mapManager.lands.Add(land);
                 if (c == 'S') beginPos = new Vector3(x, 0, -z);
-                else if (c != 'F') lands.Add(land);
+                else if (c == '#') lands.Add(land);
                 if (c == 'F') flowers.Add(new Vector3(x, gm.playerY - transform.position.y, -z));
             }
         }

@@ -69,10 +69,13 @@ public abstract class GameTest : IDisposable
         {
             game.Run(Game.Frame);
             if (Player.touchLock.Count > 0 || !Playing || Gm.mapIndexInLevel >= MapLoader.Instance.mapIns.Count) continue;
+            // Grass under a stone is cut on the way to the stone: it draws no tap while other grass is left.
+            var stones = CurrentMap.stones.Where(s => s != null).Select(s => s.transform.position).ToList();
             var grass = CurrentMap.lands.Where(l => !l.triggered).Select(l => l.transform.position + Vector3.up).ToList();
+            if (grass.Any(g => !stones.Contains(g))) grass.RemoveAll(stones.Contains);
             if (grass.Count == 0) continue;
             Vector3 orbiting = (Player.aCenter ? Player.B : Player.A).position, pivot = (Player.aCenter ? Player.A : Player.B).position;
-            if (grass.Min(g => Vector3.Distance(g, orbiting)) < grass.Min(g => Vector3.Distance(g, pivot)) - 0.5f
+            if (grass.Min(g => Vector3.Distance(g, orbiting)) < grass.Min(g => Vector3.Distance(g, pivot)) - 0.3f
                 && Physics.OverlapSphere(orbiting + Vector3.down, 0.05f, Player.touchCheckLayer).Length > 0) Do("tap");
         }
         Assert.True(until(), "auto play did not get there");

@@ -56,6 +56,16 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void ALevelBuildsTheSameMapsFromAStartAndFromTheMenu()
+    {
+        Veteran(sd => sd.curLevel = 4);
+        var layout = string.Join(" ", CurrentMap.lands.Select(l => l.transform.localPosition));
+        Do("click PlayGame");
+        Do("click ToMenu");
+        Assert.Equal(layout, string.Join(" ", CurrentMap.lands.Select(l => l.transform.localPosition)));
+    }
+
+    [Fact]
     public void TapSwapsThePivotOverLand()
     {
         Veteran();
@@ -102,22 +112,25 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void ThreeFlowersStartFeverThatEndsAfterItsDurationWithTheMeterBlinking()
+    public void ThreeFlowersOfAMapStartFeverWithALongerBlade()
     {
-        Veteran();
+        Veteran(sd => sd.curLevel = 2);
+        Do("click PlayGame");
+        AutoPlay(() => Player.feverMode);
+        Assert.Equal(3, GamePlayingWindow.Instance.feverPowerPoints.Count(p => p.transform.GetChild(0).gameObject.activeSelf));
+        game.Run(2.1f);
+        Assert.Equal(3, Player.BladeLength, 1);
+    }
+
+    [Fact]
+    public void FeverEndsAfterItsDurationWithTheMeterBlinking()
+    {
+        Veteran(sd => sd.ToolItemPackage = new[] { 1, 0, 0, 0, 0 });
         Do("click PlayGame");
         game.Run(2.5f);
         var meter = GamePlayingWindow.Instance.feverPowerRoot;
-        for (int i = 1; i <= 3; i++)
-        {
-            PutAtOrbitingSaw(GameConfig.Instance.flower);
-            game.Run(0.1f);
-            Assert.True(meter.activeSelf);
-        }
-        Assert.True(Player.feverMode);
-        game.Run(2.1f);
-        Assert.Equal(3, Player.BladeLength, 1);
-        game.Run(12.25f - 2.2f);
+        Do("click Fever");
+        game.Run(12.15f);
         Assert.False(meter.activeSelf);
         game.Run(0.5f);
         Assert.True(meter.activeSelf);
@@ -136,9 +149,6 @@ public class PlayTests : GameTest
         Assert.False(Player.feverMode);
         Gm.AddFeverPower(0);
         Assert.False(GamePlayingWindow.Instance.feverPowerRoot.activeSelf);
-        Gm.AddFeverPower(1);
-        Gm.AddFeverPower(2);
-        Assert.True(Player.feverMode);
     }
 
     [Fact]

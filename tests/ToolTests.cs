@@ -20,6 +20,8 @@ public class ToolTests : GameTest
     /// </summary>
     void TutorialToThirdMap()
     {
+        // Stones fall as the game places them, not as a fixed seed would.
+        UnityEngine.Random.InitState(System.Environment.TickCount);
         Start();
         Do("click Claim");
         Do("click PlayGame");
@@ -33,6 +35,8 @@ public class ToolTests : GameTest
         Touch("toTapDestroy");
         Assert.False(CurrentMap.CanDestroyStones());
         Touch("toTapClear");
+        WaitFor(() => Step("toTapFever"), 60);
+        Assert.True(CurrentMap.LeftPercent() > 0);
         Touch("toTapFever");
         Assert.True(Player.feverMode);
         Touch("toTapDouble");
