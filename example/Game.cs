@@ -212,7 +212,7 @@ public class Game
 
     /// <summary>
     /// The current map from above: '#' grass, '_' cut, 'o' stone, '*' flower, ',' a seed landing,
-    /// A and B the saws (the pivot in brackets in the legend).
+    /// A and B the saws; the first line names the pivot.
     /// </summary>
     public string Look()
     {
@@ -227,7 +227,7 @@ public class Game
             return ((int)Math.Round(local.x), (int)Math.Round(-local.z));
         }
         foreach (var land in map.GetComponent<MapManager>().lands) cells[Cell(land.transform.position)] = land.triggered ? '_' : '#';
-        foreach (var seed in map.GetComponentsInChildren<Seed>()) cells[Cell(seed.GetComponent<Seed>().posB)] = ',';
+        foreach (var seed in map.GetComponentsInChildren<Seed>()) cells[Cell(seed.posB)] = ',';
         foreach (var flower in map.GetComponentsInChildren<Flower>()) cells[Cell(flower.transform.position)] = '*';
         foreach (var stone in map.GetComponentsInChildren<Stone>()) cells[Cell(stone.transform.position)] = 'o';
         var p = Player.Instance;

@@ -7,8 +7,8 @@ using UnityEngine.UI;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// The People library's example: three chains that between them use every component once. Each
-/// quarter second it prints what changed.
+/// The People library's example: three chains that between them use every component once. Every
+/// 8 frames it prints what changed.
 /// </summary>
 public static class PeopleExample
 {
@@ -67,61 +67,95 @@ public static class PeopleExample
         Set(intro.GetComponent<PeopleDebug>(), "info", "Intro: chain 1 starts");
         intro.GetComponent<PeopleGameObject>().targets = new List<GameObject> { lamp };
         var select = intro.GetComponent<PeopleGameObjectSelect>();
-        (select.targets, select.enableState) = (stars, true);
+        select.targets = stars;
+        select.enableState = true;
         intro.GetComponent<PeopleObject>().targets = new List<Behaviour> { lights[0] };
         var selectLight = intro.GetComponent<PeopleObjectSelect>();
-        (selectLight.targets, selectLight.enableState) = (new List<Behaviour>(lights), true);
+        selectLight.targets = new List<Behaviour>(lights);
+        selectLight.enableState = true;
         intro.GetComponent<PeopleDelay>().randomRange = new Vector2(0.5f, 0.5f);
         var process = intro.GetComponent<PeopleGameObjectProcess>();
-        (process.targets, process.enableState, process.ProcessTime, process.randomOrder) = (steps, true, 1.5f, false);
+        process.targets = steps;
+        process.enableState = true;
+        process.ProcessTime = 1.5f;
+        process.randomOrder = false;
         Set(intro.GetComponent<PeopleDestroy>(), "targets", new Object[] { old });
         var instantiate = intro.GetComponent<PeopleInstantiate>();
-        (instantiate.prefabs, instantiate.setParent, instantiate.parent, instantiate.setPos, instantiate.pos, instantiate.active, instantiate.localScaleToOne)
-            = (new[] { spark }, true, root, true, target.transform, true, true);
+        instantiate.prefabs = new[] { spark };
+        instantiate.setParent = true;
+        instantiate.parent = root;
+        instantiate.setPos = true;
+        instantiate.pos = target.transform;
+        instantiate.active = true;
+        instantiate.localScaleToOne = true;
         var setPos = intro.GetComponent<PeopleSetPos>();
-        (setPos.targetObjs_SelfIfNull, setPos.sourcePos_SelfIfNull, setPos.targetPos, setPos.y, setPos.z, setPos.ro, setPos.roY)
-            = (new[] { box }, root, target.transform, false, false, true, 45);
+        setPos.targetObjs_SelfIfNull = new[] { box };
+        setPos.sourcePos_SelfIfNull = root;
+        setPos.targetPos = target.transform;
+        setPos.y = false;
+        setPos.z = false;
+        setPos.ro = true;
+        setPos.roY = 45;
         var shuffle = intro.GetComponent<PeopleTransformProcess>();
-        (shuffle.targets, shuffle.StillTime, shuffle.RandomCount) = (cards, 1, 2);
+        shuffle.targets = cards;
+        shuffle.StillTime = 1;
+        shuffle.RandomCount = 2;
         intro.GetComponent<PeopleAnalysis>().evName = "people_demo";
         intro.GetComponent<PeopleEvent>().events.AddPersistentListener(visuals.GetComponent<People_T_Event>(), "Launch");
 
         var spin = visuals.AddComponent<Animation>();
-        spin.enabled = true;
         var animation = visuals.GetComponent<PeopleAnimation>();
-        (animation.animations, animation.opers) = (new[] { spin }, new[] { new PeopleAnimation.OperStr { oper = PeopleAnimation.Oper.PlayByName, PlayByName = "Spin" } });
+        animation.animations = new[] { spin };
+        animation.opers = new[] { new PeopleAnimation.OperStr { oper = PeopleAnimation.Oper.PlayByName, PlayByName = "Spin" } };
         var door = Obj("Door", root, typeof(Animator)).GetComponent<Animator>();
         door.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = { new AnimationClip { name = "Opening", length = 1 } }, transitions = { ["Go"] = "Opening" } };
         var animator = visuals.GetComponent<PeopleAnimator>();
-        (animator.animators, animator.delays) = (new[] { door }, new[] { 0.5f });
+        animator.animators = new[] { door };
+        animator.delays = new[] { 0.5f };
         animator.animatorParaTriggers = new[] { new PeopleAnimator.AnimatorParaTrigger { name = "Go" } };
         animator.animatorParaBools = new[] { new PeopleAnimator.AnimatorParaBool { name = "Open", value = true } };
         var sky = Obj("Sky", root, typeof(Camera)).GetComponent<Camera>();
         var gradient = new Gradient();
         gradient.SetKeys(new[] { new GradientColorKey(new Color(0, 0, 0), 0), new GradientColorKey(new Color(0, 0.5f, 1), 1) }, new[] { new GradientAlphaKey(1, 0) });
         var camera = visuals.GetComponent<PeopleCamera>();
-        (camera.target, camera.controlColor, camera.processColor, camera.During) = (sky, true, gradient, 0.5f);
+        camera.target = sky;
+        camera.controlColor = true;
+        camera.processColor = gradient;
+        camera.During = 0.5f;
         var image = visuals.GetComponent<PeopleImageProcess>();
-        (image.target, image.targetsEx, image.controlColor, image.processColor, image.During, image.loop, image.loopCount)
-            = (Obj("Banner", root, typeof(Image)).GetComponent<Image>(), new[] { Obj("Badge", root, typeof(Image)).GetComponent<Image>() }, true, gradient, 0.5f, true, 2);
+        image.target = Obj("Banner", root, typeof(Image)).GetComponent<Image>();
+        image.targetsEx = new[] { Obj("Badge", root, typeof(Image)).GetComponent<Image>() };
+        image.controlColor = true;
+        image.processColor = gradient;
+        image.During = 0.5f;
+        image.loop = true;
+        image.loopCount = 2;
         var sprites = visuals.GetComponent<PeopleSpriteRenderer>();
-        (sprites.sprites, sprites.setSortLayer, sprites.sortingLayer) = (new[] { Obj("Hero", root, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>() }, true, "Front");
+        sprites.sprites = new[] { Obj("Hero", root, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>() };
+        sprites.setSortLayer = true;
+        sprites.sortingLayer = "Front";
         var button = Obj("Bell", root, typeof(Button)).GetComponent<Button>();
         button.onClick.AddListener(() => Console.WriteLine("  Bell: its button's listener ran"));
         visuals.GetComponent<PeopleButton>().button = button;
         var ball = Obj("Ball", root, typeof(Rigidbody2D), typeof(CircleCollider2D));
         ball.tag = "Ball";
         var force = visuals.GetComponent<PeopleForce2D>();
-        (force.targets, force.force, force.setAngularVelocity, force.angularVelocity) = (new List<Rigidbody2D> { ball.GetComponent<Rigidbody2D>() }, 4, true, 90);
+        force.targets = new List<Rigidbody2D> { ball.GetComponent<Rigidbody2D>() };
+        force.force = 4;
+        force.setAngularVelocity = true;
+        force.angularVelocity = 90;
 
         var goal = Obj("Goal", root, typeof(BoxCollider2D), typeof(People_T_Physics2D), typeof(PeopleDebug), typeof(PeopleGameObject), typeof(PeopleSelect), typeof(PeopleDestroy));
         goal.transform.position = new Vector3(0, 3, 0);
         goal.GetComponent<BoxCollider2D>().isTrigger = true;
         var trigger = goal.GetComponent<People_T_Physics2D>();
-        (trigger.TriggerEnter, trigger.TriggerTag, trigger.triggerCountMax) = (true, "Ball", 1);
+        trigger.TriggerEnter = true;
+        trigger.TriggerTag = "Ball";
+        trigger.triggerCountMax = 1;
         var flag = Obj("Flag", root);
         flag.SetActive(false);
-        (goal.GetComponent<PeopleGameObject>().targets, goal.GetComponent<PeopleGameObject>().enableState) = (new List<GameObject> { flag }, true);
+        goal.GetComponent<PeopleGameObject>().targets = new List<GameObject> { flag };
+        goal.GetComponent<PeopleGameObject>().enableState = true;
         Set(goal.GetComponent<PeopleDebug>(), "info", "Goal: the ball's trigger started chain 3");
     }
 

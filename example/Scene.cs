@@ -63,7 +63,6 @@ public static class Scene
         gm.runMode = runMode;
         gm.adsButtonHideMode = GameManager.AdsButtonHideMode.HideWithAdsOn;
         var sd = gm.saveData;
-        sd.curLevel = 1;
         sd.ownSkins.AddRange(new[] { "saw_steel", "chain_iron" });
         sd.curSkin = "saw_steel";
         sd.curLineSkin = "chain_iron";
@@ -178,8 +177,11 @@ public static class Scene
             Label(b.transform, "Count", "0");
             return b;
         }).ToArray();
-        (w.feverButton, w.clearButton, w.destroyButton, w.doubleButton, w.moneyButton) =
-            (w.ToolItemButtons[0], w.ToolItemButtons[1], w.ToolItemButtons[2], w.ToolItemButtons[3], w.ToolItemButtons[4]);
+        w.feverButton = w.ToolItemButtons[0];
+        w.clearButton = w.ToolItemButtons[1];
+        w.destroyButton = w.ToolItemButtons[2];
+        w.doubleButton = w.ToolItemButtons[3];
+        w.moneyButton = w.ToolItemButtons[4];
         w.ToolDoubleTimeBar = TimeBar(ins, "DoubleTime");
         w.ToolMoneyTimeBar = TimeBar(ins, "MoneyTime");
 
@@ -288,7 +290,6 @@ public static class Scene
             return item;
         }).ToArray();
         Set(w, "missionRewardItemsIns", items);
-        Set(w, "MissionRewardItemsInsRoot", ins);
         Set(w, "dayMissionsStrs", new[]
         {
             Day(Mission(GameMissionWindow.GameMissionItem.CountType.ClearMap, 3, ItemType.MoneyCoin, 100),
@@ -353,9 +354,11 @@ public static class Scene
     {
         var w = Window<GameSettingWindow>(canvas, "Setting", out var ins);
         var voice = Obj("Music", ins).AddComponent<VoiceUI>();
-        (voice.TurnOn, voice.TurnOff) = (Btn(voice.transform, "TurnOn", null), Btn(voice.transform, "TurnOff", null));
+        voice.TurnOn = Btn(voice.transform, "TurnOn", null);
+        voice.TurnOff = Btn(voice.transform, "TurnOff", null);
         var shock = Obj("Vibration", ins).AddComponent<ShockUI>();
-        (shock.TurnOn, shock.TurnOff) = (Btn(shock.transform, "TurnOn", null), Btn(shock.transform, "TurnOff", null));
+        shock.TurnOn = Btn(shock.transform, "TurnOn", null);
+        shock.TurnOff = Btn(shock.transform, "TurnOff", null);
         Btn(ins, "OpenHelp", w);
         Btn(ins, "TapCloseSetting", w);
     }
@@ -376,7 +379,9 @@ public static class Scene
         w.ShowNumberText = Label(ins, "Count", "");
         w.ShowPriceAllText = Label(ins, "Total", "");
         w.slider = Obj("Slider", ins, typeof(Slider)).GetComponent<Slider>();
-        (w.slider.minValue, w.slider.maxValue, w.slider.wholeNumbers) = (1, 50, true);
+        w.slider.minValue = 1;
+        w.slider.maxValue = 50;
+        w.slider.wholeNumbers = true;
         w.slider.onValueChanged.AddPersistentListener(w, "ShowNumber");
         Btn(ins, "ShowNumberReduce", w);
         Btn(ins, "ShowNumberAdd", w);
@@ -404,23 +409,20 @@ public static class Scene
         cfg.Grass = new[] { Prefab("Grass0"), Prefab("Grass1") };
         var land = Prefab("Land", typeof(LandObj));
         land.layer = LandLayer;
-        land.AddComponent<BoxCollider>().isTrigger = true;
+        land.AddComponent<BoxCollider>();
         cfg.land = land.GetComponent<LandObj>();
         var stone = Prefab("Stone", typeof(Stone));
         stone.tag = "Stone";
-        var stoneCollider = stone.AddComponent<BoxCollider>();
-        stoneCollider.size = new Vector3(0.8f, 1, 0.8f);
-        stoneCollider.isTrigger = true;
+        stone.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1, 0.8f);
         cfg.stone = stone.GetComponent<Stone>();
         var seed = Prefab("Seed", typeof(Seed));
         Obj("Mesh", seed.transform, typeof(MeshRenderer));
         cfg.seed = seed.GetComponent<Seed>();
         var flower = Prefab("Flower", typeof(Flower));
-        var flowerCollider = flower.AddComponent<BoxCollider>();
-        flowerCollider.size = new Vector3(0.8f, 1, 0.8f);
-        flowerCollider.isTrigger = true;
+        flower.AddComponent<BoxCollider>().size = new Vector3(0.8f, 1, 0.8f);
         flower.GetComponent<Flower>().pickUpEffect = Prefab("FlowerPickUp");
         cfg.flower = flower.GetComponent<Flower>();
+        foreach (var trigger in new Component[] { cfg.land, cfg.stone, cfg.flower }) trigger.GetComponent<BoxCollider>().isTrigger = true;
         cfg.bladeParticle = Prefab("BladeParticle", typeof(ParticleSystem)).GetComponent<ParticleSystem>();
         cfg.effectFlowers = new[] { Prefab("PassEffect0"), Prefab("PassEffect1") };
     }

@@ -12,12 +12,7 @@ public class ArrayEx : PropertyAttribute
 /// </summary>
 public class ConditionHideBool : PropertyAttribute
 {
-    public string conditionField;
-    public bool hideWhen;
-
     public ConditionHideBool(string conditionField, bool hideWhen)
     {
-        this.conditionField = conditionField;
-        this.hideWhen = hideWhen;
     }
 }

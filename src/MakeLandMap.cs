@@ -25,19 +25,19 @@ public class MakeLandMap : MonoBehaviour
         var mapManager = GetComponent<MapManager>();
         float landY = gm.playerY - 1 - transform.position.y;
         var rows = map.Split(',');
-        var lands = new List<LandObj>();
+        var stoneSpots = new List<LandObj>();
         for (int z = 0; z < rows.Length; z++)
         {
             for (int x = 0; x < rows[z].Length; x++)
             {
                 char c = rows[z][x];
-                if (c == '.' || c == ' ') continue;
+                if (c == '.') continue;
                 var land = Instantiate(cfg.land, transform);
                 land.transform.localPosition = new Vector3(x, landY, -z);
                 land.mapManager = mapManager;
                 mapManager.lands.Add(land);
                 if (c == 'S') beginPos = new Vector3(x, 0, -z);
-                else if (c == '#') lands.Add(land);
+                else if (c == '#') stoneSpots.Add(land);
                 if (c == 'F') flowers.Add(new Vector3(x, gm.playerY - transform.position.y, -z));
             }
         }
@@ -52,10 +52,10 @@ public class MakeLandMap : MonoBehaviour
         int level = gm.saveData.curLevel;
         var hard = cfg.hardLevelStrs.Where(q => q.beginLevel <= level).OrderBy(q => q.beginLevel).Last();
         int stones = Random.Range(hard.allowStoneCount.x, hard.allowStoneCount.y + 1);
-        for (int i = 0; i < stones && lands.Count > 0; i++)
+        for (int i = 0; i < stones && stoneSpots.Count > 0; i++)
         {
-            var land = lands[Random.Range(0, lands.Count)];
-            lands.Remove(land);
+            var land = stoneSpots[Random.Range(0, stoneSpots.Count)];
+            stoneSpots.Remove(land);
             var stone = Instantiate(cfg.stone, transform);
             stone.transform.position = land.transform.position + Vector3.up;
             mapManager.stones.Add(stone);

@@ -35,8 +35,7 @@ public class MapLoader : SingleMono<MapLoader>
         int level = SingleMono<GameManager>.Instance.saveData.curLevel;
         // The entry with the greatest beginLevel not above the level.
         var setting = cfg.mapsSetting.Where(q => q.beginLevel <= level).OrderBy(q => q.beginLevel).Last();
-        // The level's own map count, as GameManager sets it: the maps of the first start are built
-        // before it is set.
+        // The level's own count: the first start builds its maps before GameManager sets it.
         int mapCount = level <= 2 ? 1 : level <= 7 ? 2 : level <= 18 ? 3 : 4;
         int index = (level - setting.beginLevel) * mapCount + mapIns.Count;
 

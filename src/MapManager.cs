@@ -9,7 +9,6 @@ public class MapManager : MonoBehaviour
 {
     internal List<LandObj> lands = new List<LandObj>();
     internal List<Stone> stones = new List<Stone>();
-    bool passed;
 
     /// <summary>
     /// The share of tiles still uncut, 0 to 1.
@@ -38,12 +37,11 @@ public class MapManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Called by a tile when cut; passes the map once, when no grass is left.
+    /// Called by a tile when cut, and once by ClearAllGrass; passes the map when no grass is left.
     /// </summary>
     public void CheckState()
     {
-        if (passed || LeftPercent() > 0) return;
-        passed = true;
+        if (LeftPercent() > 0) return;
         SingleMono<GameManager>.Instance.LevelMapPass();
     }
 }

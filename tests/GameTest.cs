@@ -69,7 +69,7 @@ public abstract class GameTest : IDisposable
         {
             game.Run(Game.Frame);
             if (Player.touchLock.Count > 0 || !Playing || Gm.mapIndexInLevel >= MapLoader.Instance.mapIns.Count) continue;
-            // Grass under a stone is cut on the way to the stone: it draws no tap while other grass is left.
+            // Grass under a stone draws no tap while other grass is left.
             var stones = CurrentMap.stones.Where(s => s != null).Select(s => s.transform.position).ToList();
             var grass = CurrentMap.lands.Where(l => !l.triggered).Select(l => l.transform.position + Vector3.up).ToList();
             if (grass.Any(g => !stones.Contains(g))) grass.RemoveAll(stones.Contains);

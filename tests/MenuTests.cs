@@ -223,8 +223,9 @@ public class MenuTests : GameTest
     [Fact]
     public void CrossPromotionIconShowsWithTheMenuAndEscapeQuits()
     {
-        Assert.Contains("cross-promotion icon shown", Printed(() => Veteran()));
-        Assert.Contains("opened: promo-icon", Printed(() => Do("click Click")));
+        Veteran();
+        Assert.True(EvsaRia.Ads.Instance.icon.gameObject.activeSelf);
+        Assert.Contains("cross-promotion opened", Printed(() => Do("click Click")));
         Do("click ToSkin");
         Assert.False(EvsaRia.Ads.Instance.icon.gameObject.activeSelf);
         Do("key Escape");

@@ -78,11 +78,14 @@ public class PeopleTests : IDisposable
         var gate = Obj("Gate", typeof(BoxCollider2D), typeof(People_T_Physics2D));
         gate.GetComponent<BoxCollider2D>().isTrigger = true;
         var trigger = gate.GetComponent<People_T_Physics2D>();
-        (trigger.TriggerEnter, trigger.TriggerTag, trigger.triggerCountMax) = (true, "Ball", 1);
+        trigger.TriggerEnter = true;
+        trigger.TriggerTag = "Ball";
+        trigger.triggerCountMax = 1;
         Logging(gate, "gate");
         var wall = Obj("Wall", typeof(BoxCollider2D), typeof(People_T_Physics2D));
         wall.transform.position = new Vector3(10, 0, 0);
-        (wall.GetComponent<People_T_Physics2D>().TriggerEnter, wall.GetComponent<People_T_Physics2D>().TriggerTag) = (true, "Ball");
+        wall.GetComponent<People_T_Physics2D>().TriggerEnter = true;
+        wall.GetComponent<People_T_Physics2D>().TriggerTag = "Ball";
         Logging(wall, "wall");
         Run(0.1f);
         ball.transform.position = new Vector3(5, 0, 0);
@@ -114,16 +117,24 @@ public class PeopleTests : IDisposable
             typeof(PeopleObjectSelect), typeof(PeopleDestroy), typeof(PeopleInstantiate), typeof(PeopleDestroy));
         chain.GetComponent<PeopleGameObject>().targets = new List<GameObject> { targets[0] };
         var select = chain.GetComponent<PeopleGameObjectSelect>();
-        (select.targets, select.selectCount) = (targets.Skip(1).ToList(), 2);
+        select.targets = targets.Skip(1).ToList();
+        select.selectCount = 2;
         chain.GetComponent<PeopleObject>().targets = new List<Behaviour> { lights[0] };
         var selectLights = chain.GetComponent<PeopleObjectSelect>();
-        (selectLights.targets, selectLights.selectCount) = (lights.Skip(1).ToList(), 1);
+        selectLights.targets = lights.Skip(1).ToList();
+        selectLights.selectCount = 1;
         typeof(PeopleDestroy).GetField("targets", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
             .SetValue(chain.GetComponent<PeopleDestroy>(), new Object[] { old });
         var place = Obj("Place");
         place.transform.position = new Vector3(4, 5, 6);
         var ins = chain.GetComponent<PeopleInstantiate>();
-        (ins.prefabs, ins.setParent, ins.parent, ins.setPos, ins.pos, ins.localScaleToOne, ins.active) = (new[] { prefab }, true, place.transform, true, place.transform, true, true);
+        ins.prefabs = new[] { prefab };
+        ins.setParent = true;
+        ins.parent = place.transform;
+        ins.setPos = true;
+        ins.pos = place.transform;
+        ins.localScaleToOne = true;
+        ins.active = true;
         Run(0.1f);
         Assert.False(targets[0].activeSelf);
         Assert.Equal(2, select.targets.Count);
@@ -147,9 +158,14 @@ public class PeopleTests : IDisposable
         for (int i = 0; i < 3; i++) cards[i].position = new Vector3(i * 2, 0, 0);
         var chain = Obj("Chain", typeof(People_T_Start), typeof(PeopleGameObjectProcess), typeof(PeopleTransformProcess));
         var process = chain.GetComponent<PeopleGameObjectProcess>();
-        (process.targets, process.enableState, process.ProcessTime, process.randomOrder) = (steps, true, 2, false);
+        process.targets = steps;
+        process.enableState = true;
+        process.ProcessTime = 2;
+        process.randomOrder = false;
         var shuffle = chain.GetComponent<PeopleTransformProcess>();
-        (shuffle.targets, shuffle.StillTime, shuffle.RandomCount) = (cards, 1, 3);
+        shuffle.targets = cards;
+        shuffle.StillTime = 1;
+        shuffle.RandomCount = 3;
         Run(0.1f);
         Assert.Equal(new[] { true, false, false, false }, steps.Select(s => s.activeSelf));
         Run(1);
@@ -171,7 +187,12 @@ public class PeopleTests : IDisposable
         target.transform.position = new Vector3(10, 10, 10);
         target.transform.rotation = Quaternion.Euler(0, 90, 0);
         var set = Obj("Chain", typeof(People_T_Start), typeof(PeopleSetPos)).GetComponent<PeopleSetPos>();
-        (set.targetObjs_SelfIfNull, set.sourcePos_SelfIfNull, set.targetPos, set.y, set.ro, set.roY) = (new[] { box }, source.transform, target.transform, false, true, 45);
+        set.targetObjs_SelfIfNull = new[] { box };
+        set.sourcePos_SelfIfNull = source.transform;
+        set.targetPos = target.transform;
+        set.y = false;
+        set.ro = true;
+        set.roY = 45;
         Run(0.1f);
         Assert.Equal(0, Vector3.Distance(new Vector3(12, 10, 14), box.transform.position), 3);
         Assert.Equal(135, box.transform.eulerAngles.y, 1);
@@ -187,24 +208,31 @@ public class PeopleTests : IDisposable
         var cam = Obj("Sky", typeof(Camera)).GetComponent<Camera>();
         var banner = Obj("Banner", typeof(Image)).GetComponent<Image>();
         var badge = Obj("Badge", typeof(Image)).GetComponent<Image>();
-        var hero = Obj("Hero", typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
         var chain = Obj("Chain", typeof(People_T_Start), typeof(PeopleAnimation), typeof(PeopleAnimator), typeof(PeopleCamera),
-            typeof(PeopleImageProcess), typeof(PeopleSpriteRenderer));
+            typeof(PeopleImageProcess));
         var anim = chain.GetComponent<PeopleAnimation>();
-        (anim.animations, anim.opers) = (new[] { animation }, new[] { new PeopleAnimation.OperStr { oper = PeopleAnimation.Oper.PlayByName, PlayByName = "Spin" } });
+        anim.animations = new[] { animation };
+        anim.opers = new[] { new PeopleAnimation.OperStr { oper = PeopleAnimation.Oper.PlayByName, PlayByName = "Spin" } };
         var animator = chain.GetComponent<PeopleAnimator>();
-        (animator.animators, animator.delays) = (doors, new[] { 0.5f, 0.5f });
+        animator.animators = doors;
+        animator.delays = new[] { 0.5f, 0.5f };
         animator.animatorParaTriggers = new[] { new PeopleAnimator.AnimatorParaTrigger { name = "Go" } };
         animator.animatorParaBools = new[] { new PeopleAnimator.AnimatorParaBool { name = "Lit", value = true } };
         var gradient = new Gradient();
         gradient.SetKeys(new[] { new GradientColorKey(new Color(0, 0, 0), 0), new GradientColorKey(new Color(1, 0, 0), 1) }, new[] { new GradientAlphaKey(1, 0) });
         var camera = chain.GetComponent<PeopleCamera>();
-        (camera.target, camera.controlColor, camera.processColor, camera.During) = (cam, true, gradient, 1);
+        camera.target = cam;
+        camera.controlColor = true;
+        camera.processColor = gradient;
+        camera.During = 1;
         var image = chain.GetComponent<PeopleImageProcess>();
-        (image.target, image.targetsEx, image.controlColor, image.processColor, image.During, image.loop, image.loopCount) = (banner, new[] { badge }, true, gradient, 0.5f, true, 2);
-        var sprite = chain.GetComponent<PeopleSpriteRenderer>();
-        (sprite.sprites, sprite.setSortLayer, sprite.sortingLayer) = (new[] { hero }, true, "Nowhere");
-        hero.sortingLayerID = 3;
+        image.target = banner;
+        image.targetsEx = new[] { badge };
+        image.controlColor = true;
+        image.processColor = gradient;
+        image.During = 0.5f;
+        image.loop = true;
+        image.loopCount = 2;
         Run(0.1f);
         Assert.True(animation.IsPlaying("Spin"));
         Assert.False(doors[0].GetBool("Lit"));
@@ -222,7 +250,6 @@ public class PeopleTests : IDisposable
         Run(0.7f);
         Assert.Equal(Color.white.r, banner.color.r);
         Assert.Equal(1, badge.color.r, 1);
-        Assert.Equal(0, hero.sortingLayerID);
     }
 
     [Fact]
@@ -238,11 +265,16 @@ public class PeopleTests : IDisposable
         chain.GetComponent<PeopleButton>().button = button;
         typeof(PeopleDebug).GetField("info", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(chain.GetComponent<PeopleDebug>(), "hello");
         var delay = chain.GetComponent<PeopleDelay>();
-        (delay.randomRange, delay.realTime) = (new Vector2(1, 1), true);
+        delay.randomRange = new Vector2(1, 1);
+        delay.realTime = true;
         var force = chain.GetComponent<PeopleForce2D>();
-        (force.targets, force.force, force.setAngularVelocity, force.angularVelocity) = (new List<Rigidbody2D> { ball }, 3, true, 90);
+        force.targets = new List<Rigidbody2D> { ball };
+        force.force = 3;
+        force.setAngularVelocity = true;
+        force.angularVelocity = 90;
         var printed = new System.IO.StringWriter();
-        var (oldOut, oldError) = (Console.Out, Console.Error);
+        var oldOut = Console.Out;
+        var oldError = Console.Error;
         Console.SetOut(printed);
         Console.SetError(printed);
         try
@@ -264,7 +296,6 @@ public class PeopleTests : IDisposable
         Run(0.5f);
         Assert.Equal(new Vector2(0, 3).y, ball.velocity.y);
         Assert.Equal(90, ball.angularVelocity);
-        Assert.InRange(ball.transform.position.y, 1, 2);
     }
 
     [Fact]

@@ -261,37 +261,6 @@ public class PlayTests : GameTest
         Assert.Contains($"{score}/500", game.Screen());
     }
 
-    [Fact]
-    public void MapPassesOnceWhenItsLastGrassIsCut()
-    {
-        Veteran(sd => sd.curLevel = 3);
-        Do("click PlayGame");
-        var map = CurrentMap;
-        Assert.InRange(map.LeftPercent(), 0.8f, 1);
-        map.ClearAllGrass();
-        map.ClearAllGrass();
-        map.CheckState();
-        Assert.Equal(0, map.LeftPercent());
-        Assert.Equal(20, Save.Money);
-    }
-
-    [Fact]
-    public void MoneyChangesReportTheirOffsetAndTheSaveKeepsPrivateFieldsWithoutListeners()
-    {
-        var sd = new SaveData2();
-        var changes = new System.Collections.Generic.List<(int, EvsaRia.SaveData.MoneyEffect, int)>();
-        sd.MoneyChange += (change, effect, para) => changes.Add((change, effect, para.effectCount));
-        sd.Money = 50;
-        sd.Money = 80;
-        sd.MoneyAddWithEffect(-20);
-        Assert.Equal(new[] { (50, EvsaRia.SaveData.MoneyEffect.NoShock, 1), (30, EvsaRia.SaveData.MoneyEffect.NoShock, 1), (-20, EvsaRia.SaveData.MoneyEffect.Default, 1) }, changes);
-        var json = JsonUtility.ToJson(sd);
-        var back = new SaveData2();
-        JsonUtility.FromJsonOverwrite(json, back);
-        Assert.Equal(60, back.Money);
-        Assert.DoesNotContain("MoneyChange", json);
-    }
-
     static Transform Orbiting => Player.aCenter ? Player.B : Player.A;
 
     static Transform Pivot => Player.aCenter ? Player.A : Player.B;

@@ -20,7 +20,7 @@ public class ToolTests : GameTest
     /// </summary>
     void TutorialToThirdMap()
     {
-        // Stones fall as the game places them, not as a fixed seed would.
+        // Stones fall at random, as in the game.
         UnityEngine.Random.InitState(System.Environment.TickCount);
         Start();
         Do("click Claim");

@@ -40,7 +40,6 @@ namespace UnityEngine
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => a * d;
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
@@ -229,7 +228,7 @@ namespace UnityEngine
             return color;
         }
 
-        internal static bool Between(int count, Func<int, float> timeOf, float time, out int i0, out int i1, out float t)
+        internal static void Between(int count, Func<int, float> timeOf, float time, out int i0, out int i1, out float t)
         {
             i0 = i1 = count - 1;
             t = 0;
@@ -240,9 +239,8 @@ namespace UnityEngine
                 i0 = i == 0 ? 0 : i - 1;
                 float span = timeOf(i1) - timeOf(i0);
                 t = span > 0 ? (time - timeOf(i0)) / span : 0;
-                return true;
+                return;
             }
-            return false;
         }
     }
 

@@ -15,16 +15,14 @@ namespace UnityEngine
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
-        internal override Shape WorldShape() => Shape.Box(transform, center, size, false);
+        internal override Shape WorldShape() => Shape.Box(transform, size, false);
     }
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
-        internal override Shape WorldShape() => Shape.Sphere(transform, center, radius, false);
+        internal override Shape WorldShape() => Shape.Sphere(transform, radius, false);
     }
 
     public class Rigidbody : Component
@@ -38,18 +36,17 @@ namespace UnityEngine
     public class BoxCollider2D : Collider2D
     {
         public Vector2 size = new Vector2(1, 1);
-        internal override Shape WorldShape() => Shape.Box(transform, Vector3.zero, size, true);
+        internal override Shape WorldShape() => Shape.Box(transform, size, true);
     }
 
     public class CircleCollider2D : Collider2D
     {
         public float radius = 0.5f;
-        internal override Shape WorldShape() => Shape.Sphere(transform, Vector3.zero, radius, true);
+        internal override Shape WorldShape() => Shape.Sphere(transform, radius, true);
     }
 
     public enum ForceMode2D
     {
-        Force,
         Impulse,
     }
 
@@ -58,10 +55,9 @@ namespace UnityEngine
         public Vector2 velocity;
         public float angularVelocity;
 
-        public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
+        public void AddForce(Vector2 force, ForceMode2D mode)
         {
-            float dt = mode == ForceMode2D.Impulse ? 1 : Time.deltaTime;
-            velocity = new Vector2(velocity.x + force.x * dt, velocity.y + force.y * dt);
+            velocity = new Vector2(velocity.x + force.x, velocity.y + force.y);
         }
     }
 
@@ -77,17 +73,17 @@ namespace UnityEngine
         Vector3[] axes;
         float r;
 
-        internal static Shape Box(Transform t, Vector3 center, Vector3 size, bool flat)
+        internal static Shape Box(Transform t, Vector3 size, bool flat)
         {
             var s = t.lossyScale;
             var half = new Vector3(Math.Abs(size.x * s.x) / 2, Math.Abs(size.y * s.y) / 2, flat ? 1e4f : Math.Abs(size.z * s.z) / 2);
-            return new Shape { c = Flat(t.TransformPoint(center), flat), half = half, axes = new[] { t.right, t.up, t.forward } };
+            return new Shape { c = Flat(t.position, flat), half = half, axes = new[] { t.right, t.up, t.forward } };
         }
 
-        internal static Shape Sphere(Transform t, Vector3 center, float radius, bool flat)
+        internal static Shape Sphere(Transform t, float radius, bool flat)
         {
             var s = t.lossyScale;
-            return Sphere(Flat(t.TransformPoint(center), flat), radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))));
+            return Sphere(Flat(t.position, flat), radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))));
         }
 
         internal static Shape Sphere(Vector3 center, float radius) => new Shape { sphere = true, c = center, r = radius };

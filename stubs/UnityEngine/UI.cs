@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
     /// A listener set in the scene: a method by name on a target, with a fixed argument or the
@@ -61,13 +60,9 @@ namespace UnityEngine.Events
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase
     {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-
         public void Invoke(T0 arg0)
         {
             InvokePersistent(new object[] { arg0 });
-            foreach (var l in listeners.ToList()) l(arg0);
         }
     }
 }
@@ -162,14 +157,8 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.SceneManagement
 {
-    static class SceneManager
-    {
-    }
 }
 
 namespace UnityEngine.EventSystems
 {
-    static class EventSystem
-    {
-    }
 }
