@@ -99,7 +99,7 @@ public class CameraControl : SingleMono<CameraControl>
         float during = SingletonConfigInResource<GameConfig>.Instance.cameraProcessDuring;
         float sizeA = cam.orthographicSize;
         Vector3 posA, posB;
-        posA = posB= transform.position;
+        posA = posB= transform.position + transform.forward * DisTarget;
         if (moveToPos!=null)
         {
             posB = moveToPos.Value;

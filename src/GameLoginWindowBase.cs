@@ -106,7 +106,9 @@ public abstract class GameLoginWindowBase<T> : GameWindowBase<T> where T : GameL
     }
     IEnumerator DelayClose()
     {
-        // The short delay lets the toReceived animation start before the window closes.
+        // The short delay lets the toReceived animation start before the window closes; the
+        // reward is not claimed twice meanwhile.
+        claim.interactable = claimByAds.interactable = false;
         yield return new WaitForSeconds(0.5f);
         Close();
     }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine.SceneManagement;
 using UnityEngine;
@@ -27,16 +28,15 @@ public class SaveData2 : EvsaRia.SaveData
         get
         {
             if (!string.IsNullOrEmpty(lastTimeUseFreeMoney))
-                return DateTime.Parse(lastTimeUseFreeMoney);
+                return DateTime.Parse(lastTimeUseFreeMoney, CultureInfo.InvariantCulture);
             else
                 return new DateTime(1);
         }
     }
     public void FreshLastTimeUseFreeMoney(DateTime time)
     {
-            // Stored via ToString and read back with DateTime.Parse, both using the current
-            // culture, so changing culture can break the round trip.
-            lastTimeUseFreeMoney = time.ToString();
+            // Stored via ToString and read back with DateTime.Parse, both in the invariant culture.
+            lastTimeUseFreeMoney = time.ToString(CultureInfo.InvariantCulture);
     }
 
 }

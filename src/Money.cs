@@ -40,7 +40,7 @@ public class Money : MonoBehaviour
             StartCoroutine(FlyMoneyProcess(paras, change));
         }
         else {
-            if ((useEffect & SaveData.MoneyEffect.NoShock) == SaveData.MoneyEffect.NoShock) {
+            if ((useEffect & SaveData.MoneyEffect.NoShock) != SaveData.MoneyEffect.NoShock) {
                 Shock();
             }
             text.text = SingleMono<GameManager>.Instance.saveData.Money.ToString();
@@ -62,7 +62,7 @@ public class Money : MonoBehaviour
             var posA = paras.beginPos == null ? new Vector3(Random.Range(xRange.x, xRange.y), Random.Range(yRange.x, yRange.y), transform.position.z) : paras.beginPos.Value;
             if (paras.beginPosIsScreenPos)
                 RectTransformUtility.ScreenPointToWorldPointInRectangle(rt, posA, SingleMono<GameManager>.Instance.camUI, out posA);
-            StartCoroutine(EffectProcess1(i + 1 == paras.effectCount ? rBegin : lBegin + add * i, posA));
+            StartCoroutine(EffectProcess1(i + 1 == paras.effectCount ? rBegin : lBegin + add * (i + 1), posA));
             yield return new WaitForSeconds(effectDelta);
         }
     }

@@ -22,6 +22,7 @@ public class Player : SingleMono<Player>
     /// Flipped by each stone hit outside fever, reversing both spin and orbit.
     /// </summary>
     bool roReverseDir;
+    float spinAngle;
 
 
     void Awake()
@@ -145,9 +146,11 @@ public class Player : SingleMono<Player>
     {
         var s1 = feverMode ? speed_r_fever : speed_r;
         s1 *= roReverseDir ? -1 : 1;
-        // Self-spin is set from Time.time as an absolute angle, not accumulated per frame.
-        A.rotation = Quaternion.Euler(Vector3.up * s1 * Time.time * (aCenter ? -1 : -1));
-        B.rotation = Quaternion.Euler(Vector3.up * s1 * Time.time * (aCenter ? 1 : 1));
+        // Self-spin is accumulated per frame, so a new speed or direction goes on from the
+        // current angle.
+        spinAngle += s1 * Time.deltaTime;
+        A.rotation = Quaternion.Euler(Vector3.up * spinAngle * (aCenter ? -1 : -1));
+        B.rotation = Quaternion.Euler(Vector3.up * spinAngle * (aCenter ? 1 : 1));
 
         var speed_R = feverMode ? speed_R_fever : this.speed_R;
         speed_R *= roReverseDir ? -1 : 1;

@@ -45,7 +45,7 @@ public class Score : MonoBehaviour
 
         for (int i = 0; i < count; i++) {
             var ins = Instantiate(ef, transform);
-            ins.transform.localPosition = new Vector3(Random.Range(xRange.x, xRange.y), Random.Range(yRange.x, yRange.y), transform.position.z);
+            ins.transform.localPosition = new Vector3(Random.Range(xRange.x, xRange.y), Random.Range(yRange.x, yRange.y), 0);
             ins.transform.localScale = Vector3.one;
             ins.SetActive(true);
             // Each effect is destroyed after one second.

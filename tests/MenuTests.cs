@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -16,6 +17,7 @@ public class MenuTests : GameTest
         Start();
         Assert.True(State("Day1", "WaitReceive"));
         Do("click Claim");
+        Do("click ClaimByAds");
         game.Run(1.5f);
         Assert.Equal(100, Save.Money);
         Assert.DoesNotContain("Login", Windows);
@@ -45,6 +47,19 @@ public class MenuTests : GameTest
         Assert.Equal(1, Save.ContiueLoginDay);
         Restart(sd => (sd.lastLoginTime, sd.ContiueLoginDay) = (Yesterday, 7));
         Assert.True(State("Day1", "WaitReceive"));
+        // The device's culture changes between launches.
+        var yesterday = Yesterday;
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Restart(sd => sd.lastLoginTime = yesterday);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Assert.Equal(9, Save.ContiueLoginDay);
     }
 
     [Fact]
@@ -56,6 +71,7 @@ public class MenuTests : GameTest
         Assert.Equal(500, Save.Money);
         Assert.Contains("Collected: 3/7", Do("click Click#2"));
         Assert.Equal(200, Save.Money);
+        Assert.False(State("Money", "Process"));
         Assert.Equal("saw_gold", Save.curSkin);
         Assert.Equal("saw_gold", Player.normalImg.name);
         Assert.True(State("SawItem(Clone)", "Selected") && State("SawItem(Clone)", "Unlocked"));
@@ -257,7 +273,9 @@ public class MenuTests : GameTest
     {
         Start();
         Assert.Contains("Money: 0 $", Do("click Claim"));
-        game.Run(1.5f);
+        game.Run(0.5f);
+        Assert.Contains("Money: {Process} 50 $", game.Screen());
+        game.Run(1);
         Assert.Contains("Money: {Process} 100", game.Screen());
         Assert.Contains("FPS: 30 fps", game.Screen());
         Restart(sd => (sd.maxScore, sd.newPlayerHelpFin) = (1234, true));
@@ -293,6 +311,15 @@ public class MenuTests : GameTest
         var cam = Camera.main.transform;
         var look = cam.position + cam.forward * CameraControl.Instance.DisTarget;
         Assert.Equal(0, Vector3.Distance(look, Player.A.position), 2);
+        // The view glides to the cleared map from where it looks.
+        CurrentMap.ClearAllGrass();
+        for (int i = 0; i < 60; i++)
+        {
+            game.Run(Game.Frame);
+            var next = cam.position + cam.forward * CameraControl.Instance.DisTarget;
+            Assert.True(Vector3.Distance(look, next) < 5);
+            look = next;
+        }
     }
 
     [Fact]

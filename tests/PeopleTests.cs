@@ -166,6 +166,16 @@ public class PeopleTests : IDisposable
         shuffle.targets = cards;
         shuffle.StillTime = 1;
         shuffle.RandomCount = 3;
+        // A random order shows every target and goes on; this seed once made the sort throw.
+        var mixed = Enumerable.Range(0, 39).Select(i => Obj("M" + i)).ToList();
+        mixed.ForEach(m => m.SetActive(false));
+        var randomChain = Obj("Random", typeof(People_T_Start), typeof(PeopleGameObjectProcess));
+        Logging(randomChain, "all shown");
+        var random = randomChain.GetComponent<PeopleGameObjectProcess>();
+        random.targets = mixed;
+        random.enableState = true;
+        random.ProcessTime = 2;
+        UnityEngine.Random.InitState(117);
         Run(0.1f);
         Assert.Equal(new[] { true, false, false, false }, steps.Select(s => s.activeSelf));
         Run(1);
@@ -175,6 +185,8 @@ public class PeopleTests : IDisposable
         var xs = cards.Select(c => c.position.x).OrderBy(x => x).ToArray();
         for (int i = 0; i < 3; i++) Assert.InRange(xs[i], i * 2 - 0.5f, i * 2 + 0.5f);
         Assert.NotEqual(new[] { 0f, 2, 4 }, cards.Select(c => (float)Math.Round(c.position.x)));
+        Assert.All(mixed, m => Assert.True(m.activeSelf));
+        Assert.Equal(new[] { "all shown" }, log);
     }
 
     [Fact]

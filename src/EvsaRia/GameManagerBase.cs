@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -64,11 +65,11 @@ namespace EvsaRia
         public virtual void Start()
         {
             DateTime now = DateTime.Now;
-            // Parse and ToString both use the current culture, so a device culture change can
-            // break the parse.
-            DateTime? last = string.IsNullOrEmpty(SaveData.lastLoginTime) ? (DateTime?)null : DateTime.Parse(SaveData.lastLoginTime);
+            // Parse and ToString both use the invariant culture, so a device culture change keeps
+            // the stored time readable.
+            DateTime? last = string.IsNullOrEmpty(SaveData.lastLoginTime) ? (DateTime?)null : DateTime.Parse(SaveData.lastLoginTime, CultureInfo.InvariantCulture);
             // The new login time is stored but not saved here.
-            SaveData.lastLoginTime = now.ToString();
+            SaveData.lastLoginTime = now.ToString(CultureInfo.InvariantCulture);
 
             int nowDay = (int)(now.Date.Ticks / TimeSpan.TicksPerDay);
             // With no previous login, -10 makes sure neither the "next day" nor the "same day"

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 namespace People
 {
@@ -19,9 +20,8 @@ namespace People
         {
             if (randomOrder)
             {
-                // A random comparer is inconsistent, so the shuffle is uneven. It also reorders
-                // the stored list for good.
-                targets.Sort((a, b) => UnityEngine.Random.Range(-1, 2));
+                // Each target draws one random key. The stored list keeps the new order for good.
+                targets = targets.OrderBy(q => UnityEngine.Random.Range(0f, 10f)).ToList();
             }
 
             // With 4 targets and 2 seconds, there is 0.5 s between each. An empty list divides by
