@@ -15,7 +15,7 @@ public class CameraControl : SingleMono<CameraControl>
     Vector3 targetPos;
     Transform target;
     bool processing = false;
-    internal bool processing2 = false;
+    internal bool mapPassProcessing = false;
     public float ProcessDuring = 0.5f;
     public AnimationCurve processCurve;
     void Start()
@@ -34,7 +34,7 @@ public class CameraControl : SingleMono<CameraControl>
         }
         else target = p.B;
         if (cam != null) cam.orthographicSize = SingletonConfigInResource<GameConfig>.Instance.cameraSizeRangeWithFever.x;
-        processing = processing2 = false;
+        processing = mapPassProcessing = false;
     }
 
     public void LateUpdate()
@@ -51,7 +51,7 @@ public class CameraControl : SingleMono<CameraControl>
         }
         // While either glide flag is set, targetPos is owned by a coroutine and must not be
         // snapped back to the target here.
-        if (!processing && !processing2)
+        if (!processing && !mapPassProcessing)
         {
             targetPos = target.position;
         }

@@ -61,18 +61,16 @@ public class GameConfig : SingletonConfigInResource<GameConfig>
     /// </summary>
     public void FreshSeason()
     {
-        int s = SingleMono<GameManager>.Instance.saveData.curLevel;
-        int c = s % seasons.Length;
-        var seas = seasons[c];
-        seasonLandMat.SetColor("_Color1", seas.landColor1);
-        seasonLandMat.SetColor("_Color2", seas.landColor2);
-        seasonGrassMat.SetColor("_GrassColor", seas.grassColor);
-        seasonGrassMat.SetColor("_GrassColorBack", seas.grassColorBack);
-        seasonGrassMat.SetVector("_LightRange", seas.LightRange);
-        seasonLand_GrassColorMat.SetColor("_GrassColor", seas.grassColor);
-        seasonLand_GrassColorMat.SetColor("_GrassColorBack", seas.grassColorBack);
-        seasonLand_GrassColorMat.SetVector("_LightRange", seas.LightRange);
-        seasonWaterMat.SetColor("_WaterColor", seas.waterColor);
+        var season = seasons[SingleMono<GameManager>.Instance.saveData.curLevel % seasons.Length];
+        seasonLandMat.SetColor("_Color1", season.landColor1);
+        seasonLandMat.SetColor("_Color2", season.landColor2);
+        seasonGrassMat.SetColor("_GrassColor", season.grassColor);
+        seasonGrassMat.SetColor("_GrassColorBack", season.grassColorBack);
+        seasonGrassMat.SetVector("_LightRange", season.LightRange);
+        seasonLand_GrassColorMat.SetColor("_GrassColor", season.grassColor);
+        seasonLand_GrassColorMat.SetColor("_GrassColorBack", season.grassColorBack);
+        seasonLand_GrassColorMat.SetVector("_LightRange", season.LightRange);
+        seasonWaterMat.SetColor("_WaterColor", season.waterColor);
     }
 
     public Vector2 cameraProcessSizeRange;

@@ -82,9 +82,9 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
     {
         if (ScoreLock.Count > 0) return;
         // Fever and the double tool stack: a base of 1 yields 4 with both active.
-        int s1 = SingleMono<Player>.Instance.feverMode ? 2 : 1;
-        int s2 = SingleMono<GamePlayingWindow>.Instance.ToolDoubleProcessIns != null ? 2 : 1;
-        int addCount = count * s1 * s2;
+        int feverTimes = SingleMono<Player>.Instance.feverMode ? 2 : 1;
+        int doubleTimes = SingleMono<GamePlayingWindow>.Instance.ToolDoubleProcessIns != null ? 2 : 1;
+        int addCount = count * feverTimes * doubleTimes;
         ScoreInCurLevel += addCount;
         ScoreAdded?.Invoke(1, addCount);
     }
@@ -141,7 +141,7 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
     {
         GameWindowManager.ShowWindowManaged(SingleMono<GamePlayingWindow>.Instance);
         SingleMono<Player>.Instance.Run();
-        SingleMono<CameraControl>.Instance.processing2 = false;
+        SingleMono<CameraControl>.Instance.mapPassProcessing = false;
         reliveChanceLeft = SingletonConfigInResource<GameConfig>.Instance.ReliveChance;
         SetMapCountEveryLevel();
         mapIndexInLevel = 0;
@@ -178,9 +178,9 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
         try
         {
             var map = SingleMono<MapLoader>.Instance.mapIns[mapIndexInLevel];
-            Vector3 pla = map.GetComponent<MakeLandMap>().beginPos + map.transform.position;
-            pla.y = playerY;
-            p.transform.position = pla;
+            Vector3 playerPos = map.GetComponent<MakeLandMap>().beginPos + map.transform.position;
+            playerPos.y = playerY;
+            p.transform.position = playerPos;
             p.ResetLocalPosWithOutY();
         }
         catch { }
@@ -251,7 +251,7 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
     /// <summary>
     /// Transition between maps: locks scoring, touch and tool buttons, flies the player up, moves
     /// the camera to the next map, then flies back down. With BreakInHalf it stops once the player
-    /// is up, releasing the locks but leaving processing2 set and the buttons disabled.
+    /// is up, releasing the locks but leaving mapPassProcessing set and the buttons disabled.
     /// </summary>
     IEnumerator LevelMapPassProcess(bool BreakInHalf =false)
     {
@@ -259,7 +259,7 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
             q.interactable = false;
         SingleMono<GamePlayingWindow>.Instance.ShowClear();
         ScoreLock.Add(this);
-        SingleMono<CameraControl>.Instance.processing2 = true;
+        SingleMono<CameraControl>.Instance.mapPassProcessing = true;
         Player p = SingleMono<Player>.Instance;
         var cfg = SingletonConfigInResource<GameConfig>.Instance;
         p.touchLock.Add(this);
@@ -303,7 +303,7 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
         SingleMono<GamePlayingWindow>.Instance.OnMapEnter();
         p.Run();
         SingleMono<LevelProcess>.Instance.SetLevelProcess(false);
-        SingleMono<CameraControl>.Instance.processing2 = false;
+        SingleMono<CameraControl>.Instance.mapPassProcessing = false;
         // Loads the next map ahead unless the map just entered is the last of the level.
         if (mapIndexInLevel + 1 != SingletonConfigInResource<GameConfig>.Instance.mapCountEveryLevel)
         {

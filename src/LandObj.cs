@@ -37,10 +37,10 @@ public class LandObj : MonoBehaviour
         if(triggered)return false;
         triggered = true;
         SingleMono<GameManager>.Instance.NativeShock(SingletonConfigInResource<GameConfig>.Instance.cutGrassShockDuring);
-        var parI=Instantiate(SingletonConfigInResource<GameConfig>.Instance.bladeParticle);
-        parI.collision.SetPlane(0, SingleMono<GameManager>.Instance.bladeParticleCollisionPlane);
-        parI.transform.position = transform.position + Vector3.up * 1f;
-        Destroy(parI.gameObject, 3);
+        var particle=Instantiate(SingletonConfigInResource<GameConfig>.Instance.bladeParticle);
+        particle.collision.SetPlane(0, SingleMono<GameManager>.Instance.bladeParticleCollisionPlane);
+        particle.transform.position = transform.position + Vector3.up * 1f;
+        Destroy(particle.gameObject, 3);
         foreach (var q in grass)
             Destroy(q);
         SingleMono<GameManager>.Instance.AddScore(1);

@@ -62,12 +62,12 @@ public class Money : MonoBehaviour
             var posA = paras.beginPos == null ? new Vector3(Random.Range(xRange.x, xRange.y), Random.Range(yRange.x, yRange.y), transform.position.z) : paras.beginPos.Value;
             if (paras.beginPosIsScreenPos)
                 RectTransformUtility.ScreenPointToWorldPointInRectangle(rt, posA, SingleMono<GameManager>.Instance.camUI, out posA);
-            StartCoroutine(EffectProcess1(i + 1 == paras.effectCount ? rBegin : lBegin + add * (i + 1), posA));
+            StartCoroutine(FlyCoinProcess(i + 1 == paras.effectCount ? rBegin : lBegin + add * (i + 1), posA));
             yield return new WaitForSeconds(effectDelta);
         }
     }
 
-    IEnumerator EffectProcess1(int rValue, Vector3 posA) {
+    IEnumerator FlyCoinProcess(int rValue, Vector3 posA) {
         var posB = effectPosB.position;
         var ins = Instantiate(moneyEffect, transform);
         ins.transform.localScale = Vector3.one;

@@ -144,11 +144,11 @@ public class Player : SingleMono<Player>
     public List<object> touchLock =new List<object>();
     private void Update()
     {
-        var s1 = feverMode ? speed_r_fever : speed_r;
-        s1 *= roReverseDir ? -1 : 1;
+        var speed_r = feverMode ? speed_r_fever : this.speed_r;
+        speed_r *= roReverseDir ? -1 : 1;
         // Self-spin is accumulated per frame, so a new speed or direction goes on from the
         // current angle.
-        spinAngle += s1 * Time.deltaTime;
+        spinAngle += speed_r * Time.deltaTime;
         A.rotation = Quaternion.Euler(Vector3.up * spinAngle * (aCenter ? -1 : -1));
         B.rotation = Quaternion.Euler(Vector3.up * spinAngle * (aCenter ? 1 : 1));
 

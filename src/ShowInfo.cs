@@ -31,9 +31,9 @@ public class ShowInfo : SingleMono<ShowInfo>
         if (infoStack.Count == 0) return;
         // At most one message is spawned per frame, and only once its scheduled time has passed.
         if (infoStack.Peek().showTime > Time.time) return;
-        var t = Instantiate(prefab, transform);
-        t.GetComponentInChildren<Text>().text = infoStack.Dequeue().info;
-        t.gameObject.SetActive(true);
+        var ins = Instantiate(prefab, transform);
+        ins.GetComponentInChildren<Text>().text = infoStack.Dequeue().info;
+        ins.SetActive(true);
     }
     [ContextMenu("Test")]
     public void Test()

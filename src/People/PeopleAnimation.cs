@@ -30,15 +30,15 @@ namespace People
             // stops.
             foreach (var anim in animations)
             {
-                foreach (var singer in opers)
+                foreach (var operStr in opers)
                 {
-                    switch (singer.oper)
+                    switch (operStr.oper)
                     {
                         case Oper.Play:
                             anim.Play();
                             break;
                         case Oper.PlayByName:
-                            anim.Play(singer.PlayByName);
+                            anim.Play(operStr.PlayByName);
                             break;
                         case Oper.Stop:
                             anim.Stop();

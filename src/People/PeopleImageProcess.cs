@@ -34,14 +34,14 @@ namespace People
 
         IEnumerator Process()
         {
-            int hasLoop = 1;
+            int loopLeft = 1;
             if (loop)
             {
                 // A loopCount of zero means a practically endless 9999 repeats.
-                hasLoop = loopCount == 0 ? 9999 : loopCount;
+                loopLeft = loopCount == 0 ? 9999 : loopCount;
             }
 
-            while (hasLoop-->0)
+            while (loopLeft-->0)
             {
                 float t = 0;
                 // The colour is captured each loop, and the same colour is restored afterwards, so

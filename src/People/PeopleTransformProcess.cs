@@ -28,7 +28,7 @@ namespace People
         {
             // With the defaults 5 and 10, each round takes 0.5 s. A RandomCount of zero skips the
             // rounds altogether.
-            var stillTime2 = StillTime / RandomCount; //每回合耗时
+            var roundTime = StillTime / RandomCount; //每回合耗时
             for (int i = 0; i < RandomCount; i++)
             {
                 List<Coroutine> coroutines = new List<Coroutine>();
@@ -42,17 +42,17 @@ namespace People
                 {
                     // Target j moves to the j-th shuffled position, so every slot stays filled
                     // once.
-                    var coroutine = StartCoroutine(moveTarget(targets[j], tarPositionsFin[j], stillTime2));
+                    var coroutine = StartCoroutine(moveTarget(targets[j], tarPositionsFin[j], roundTime));
                     coroutines.Add(coroutine);
                 }
 
                 if (RealTime)
                 {
-                    yield return new WaitForSecondsRealtime(stillTime2);
+                    yield return new WaitForSecondsRealtime(roundTime);
                 }
                 else
                 {
-                    yield return new WaitForSeconds(stillTime2);
+                    yield return new WaitForSeconds(roundTime);
                 }
 
                 foreach (var coroutine in coroutines)
