@@ -39,8 +39,7 @@ public class GameLoginWindow : GameLoginWindowBase<GameLoginWindow>
     /// </summary>
     public override LoginReward[] LoginRewards {
         get {
-            LoginReward[] lrs = loginRewards;
-            return lrs;
+            return loginRewards;
         }
     }
 }

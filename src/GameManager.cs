@@ -178,7 +178,7 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
         try
         {
             var map = SingleMono<MapLoader>.Instance.mapIns[mapIndexInLevel];
-            Vector3 playerPos = map.GetComponent<MakeLandMap>().beginPos + map.transform.position;
+            Vector3 playerPos = map.GetComponent<MakeLandMap>().beginPos + map.position;
             playerPos.y = playerY;
             p.transform.position = playerPos;
             p.ResetLocalPosWithOutY();
@@ -321,16 +321,16 @@ public class GameManager : EvsaRia.GameManagerBase<GameManager>
     { float t = 0;
         float during = 0.5f;
         var p = SingleMono<Player>.Instance;
-        Transform A =  SingleMono<Player>.Instance.A, B = SingleMono<Player>.Instance.B;
-        Vector3 posA = A.transform.position, posB = posA;
+        Transform A = p.A, B = p.B;
+        Vector3 posA = A.position, posB = posA;
         if (isUpElseDown)
             posB.y = 70f + p.transform.position.y;
-        else posB.y = 0 + p.transform.position.y;
+        else posB.y = p.transform.position.y;
         while (t < during)
         {
             yield return null;
             t += Time.deltaTime;
-            A.transform.position=B.transform.position = Vector3.Lerp(posA, posB, t / during);
+            A.position=B.position = Vector3.Lerp(posA, posB, t / during);
         }
     }
     [ContextMenu("LevelPass")]

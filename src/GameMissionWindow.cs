@@ -17,8 +17,7 @@ public class GameMissionWindow : GameMissionWindowBase<GameMissionWindow>
         /// </summary>
         public override GameMissionItemBase[] data {
             get {
-                GameMissionItemBase[] mis2 = data2;
-                return mis2;
+                return data2;
             }
             set {
                 data2 = value as GameMissionItem[];
@@ -86,8 +85,7 @@ public class GameMissionWindow : GameMissionWindowBase<GameMissionWindow>
                 }
             }
             else {
-                var index = (int)itemType;
-                sd.ToolItemPackage[index] += rewardCount;
+                sd.ToolItemPackage[(int)itemType] += rewardCount;
             }
             // Marked as received only after the reward is granted, then saved.
             Received = true;
@@ -148,8 +146,7 @@ public class GameMissionWindow : GameMissionWindowBase<GameMissionWindow>
 
     protected override GameMissionItemBase[] MissionRewardsShow {
         get {
-            var mis2 = MissionRewardsShowThis;
-            return mis2;
+            return MissionRewardsShowThis;
         }
         set {
             MissionRewardsShowThis = value as GameMissionItem[];
@@ -246,7 +243,7 @@ public class GameMissionItemIns : GameMissionItemInsBase
         base.FreshShowState(immediately);
         processText.text = $"{data.finCount}/{data.needCount}";
         // A needCount of zero gives a division result of infinity or NaN.
-        processImg.fillAmount = (float)data.finCount / (float)data.needCount;
+        processImg.fillAmount = (float)data.finCount / data.needCount;
 
     }
 
@@ -273,7 +270,7 @@ public class GameMissionItemIns : GameMissionItemInsBase
             default:
                 break;
         }
-        processImg.fillAmount = (float)data.finCount / (float)data.needCount;
+        processImg.fillAmount = (float)data.finCount / data.needCount;
 
     }
 

@@ -65,7 +65,7 @@ public class GamePassWindow : GameWindowBase<GamePassWindow>
     IEnumerator RainbowProcess()
     {
         rainbow.fillAmount = 0;
-        rainbowEndShow.gameObject.SetActive(false);
+        rainbowEndShow.SetActive(false);
         yield return new WaitForSeconds(0.8f);
         float t = 0;
         while (t<during)
@@ -76,6 +76,6 @@ public class GamePassWindow : GameWindowBase<GamePassWindow>
             rainbow.fillAmount = Mathf.Lerp(0, 1, t / during);
 
         }
-        rainbowEndShow.gameObject.SetActive(true);
+        rainbowEndShow.SetActive(true);
     }
 }

@@ -39,7 +39,7 @@ public class LandObj : MonoBehaviour
         SingleMono<GameManager>.Instance.NativeShock(SingletonConfigInResource<GameConfig>.Instance.cutGrassShockDuring);
         var particle=Instantiate(SingletonConfigInResource<GameConfig>.Instance.bladeParticle);
         particle.collision.SetPlane(0, SingleMono<GameManager>.Instance.bladeParticleCollisionPlane);
-        particle.transform.position = transform.position + Vector3.up * 1f;
+        particle.transform.position = transform.position + Vector3.up;
         Destroy(particle.gameObject, 3);
         foreach (var q in grass)
             Destroy(q);

@@ -149,8 +149,8 @@ public class Player : SingleMono<Player>
         // Self-spin is accumulated per frame, so a new speed or direction goes on from the
         // current angle.
         spinAngle += speed_r * Time.deltaTime;
-        A.rotation = Quaternion.Euler(Vector3.up * spinAngle * (aCenter ? -1 : -1));
-        B.rotation = Quaternion.Euler(Vector3.up * spinAngle * (aCenter ? 1 : 1));
+        A.rotation = Quaternion.Euler(Vector3.up * -spinAngle);
+        B.rotation = Quaternion.Euler(Vector3.up * spinAngle);
 
         var speed_R = feverMode ? speed_R_fever : this.speed_R;
         speed_R *= roReverseDir ? -1 : 1;
@@ -159,11 +159,11 @@ public class Player : SingleMono<Player>
         {
             if (aCenter)
             {
-                B.RotateAround(A.transform.position, Vector3.up, speed_R * Time.deltaTime);
+                B.RotateAround(A.position, Vector3.up, speed_R * Time.deltaTime);
             }
             else
             {
-                A.RotateAround(B.transform.position, Vector3.up, -speed_R * Time.deltaTime);
+                A.RotateAround(B.position, Vector3.up, -speed_R * Time.deltaTime);
             }
         }
     }
