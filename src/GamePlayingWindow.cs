@@ -495,13 +495,13 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
 
     void  InitToolItem()
     {
-        // The index order 0..4 (fever, clear, destroy, double, money) must match ToolItemUse and
-        // the ToolItemPackage slots.
-        ToolItemButtons[0].onClick.AddListener(ToolFever);
-        ToolItemButtons[1].onClick.AddListener(ToolClear);
-        ToolItemButtons[2].onClick.AddListener(ToolDestroy);
-        ToolItemButtons[3].onClick.AddListener(ToolDouble);
-        ToolItemButtons[4].onClick.AddListener(ToolMoney);
+        // The buttons follow ItemType's order, which is also the order of the ToolItemPackage
+        // slots.
+        ToolItemButtons[(int)ItemType.Fever].onClick.AddListener(ToolFever);
+        ToolItemButtons[(int)ItemType.Clear].onClick.AddListener(ToolClear);
+        ToolItemButtons[(int)ItemType.Destroy].onClick.AddListener(ToolDestroy);
+        ToolItemButtons[(int)ItemType.Double].onClick.AddListener(ToolDouble);
+        ToolItemButtons[(int)ItemType.Money].onClick.AddListener(ToolMoney);
         ToolDoubleTimeBar.fillAmount = ToolMoneyTimeBar.fillAmount = 0;
     }
     void FreshToolItemCount()
@@ -552,19 +552,19 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
 
                 switch (itemIndexInPackage)
                 {
-                    case 0:
+                    case (int)ItemType.Fever:
                         p.dic["id"] = "strength";
                         break;
-                    case 1:
+                    case (int)ItemType.Clear:
                         p.dic["id"] = "destory";
                         break;
-                    case 2:
+                    case (int)ItemType.Destroy:
                         p.dic["id"] = "remove";
                         break;
-                    case 3:
+                    case (int)ItemType.Double:
                         p.dic["id"] = "double";
                         break;
-                    case 4:
+                    case (int)ItemType.Money:
                         p.dic["id"] = "coin";
                         break;
                     default:
@@ -573,23 +573,23 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
                 TJGsa.Event(p);
 
             };
-            if (itemIndexInPackage == 0)
+            if (itemIndexInPackage == (int)ItemType.Fever)
             {
                 price = 200;
             }
-            else if (itemIndexInPackage == 1)
+            else if (itemIndexInPackage == (int)ItemType.Clear)
             {
                  price = 250;
             }
-                else if (itemIndexInPackage == 2)
+                else if (itemIndexInPackage == (int)ItemType.Destroy)
             {
                     price = 100;               
             }
-                else if (itemIndexInPackage == 3)
+                else if (itemIndexInPackage == (int)ItemType.Double)
             {
                     price = 350;               
             } 
-                else if (itemIndexInPackage == 4)
+                else if (itemIndexInPackage == (int)ItemType.Money)
             {
                     price = 350;               
             }
@@ -607,19 +607,19 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
             p.id = "tool";
             switch (itemIndexInPackage)
             {
-                case 0:
+                case (int)ItemType.Fever:
                     p.dic["id"] = "strength";
                     break;
-                case 1:
+                case (int)ItemType.Clear:
                     p.dic["id"] = "destory";
                     break;
-                case 2:
+                case (int)ItemType.Destroy:
                     p.dic["id"] = "remove";
                     break;
-                case 3:
+                case (int)ItemType.Double:
                     p.dic["id"] = "double";
                     break;
-                case 4:
+                case (int)ItemType.Money:
                     p.dic["id"] = "coin";
                     break;
                 default:
@@ -633,7 +633,7 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
     public void ToolFever()
     {
         
-        if (!ToolItemUse(0))
+        if (!ToolItemUse((int)ItemType.Fever))
         {
             return;
         }
@@ -649,7 +649,7 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
             SingleMono<ShowInfo>.Instance.Show("剩余面积超过30%无法使用!");
             return;
         }
-        if (!ToolItemUse(1))
+        if (!ToolItemUse((int)ItemType.Clear))
         {
             return;
         }
@@ -669,7 +669,7 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
             SingleMono<ShowInfo>.Instance.Show("没有可摧毁障碍");
             return;
         }
-        if (!ToolItemUse(2))
+        if (!ToolItemUse((int)ItemType.Destroy))
         {
             return;
         }
@@ -690,7 +690,7 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
 
     public void ToolDouble()
     {
-        if (!ToolItemUse(3)) return;
+        if (!ToolItemUse((int)ItemType.Double)) return;
         
         // Using the tool again restarts its 15 s timer instead of adding time.
         if (ToolDoubleProcessIns!=null)
@@ -717,7 +717,7 @@ public class GamePlayingWindow : GameWindowBase<GamePlayingWindow>
     }
     public void ToolMoney()
     {
-        if (!ToolItemUse(4)) return;
+        if (!ToolItemUse((int)ItemType.Money)) return;
 
         if (ToolMoneyProcessIns != null)
         {
