@@ -18,21 +18,21 @@ public class ShowInfo : SingleMono<ShowInfo>
     public GameObject prefab;
     float InfoMinDelta = 0.5f;
     float lastInfoTime;
-    Queue<InfoStackStr> infoStack = new Queue<InfoStackStr>(10);
+    Queue<InfoStackStr> infoQueue = new Queue<InfoStackStr>(10);
     public void Show(string info)
     {
         var t = Time.time;
         if (t - lastInfoTime < InfoMinDelta) t = lastInfoTime + InfoMinDelta;
-        infoStack.Enqueue(new InfoStackStr() { info = info, showTime = t });
+        infoQueue.Enqueue(new InfoStackStr() { info = info, showTime = t });
         lastInfoTime = t;
     }
     private void Update()
     {
-        if (infoStack.Count == 0) return;
+        if (infoQueue.Count == 0) return;
         // At most one message is spawned per frame, and only once its scheduled time has passed.
-        if (infoStack.Peek().showTime > Time.time) return;
+        if (infoQueue.Peek().showTime > Time.time) return;
         var ins = Instantiate(prefab, transform);
-        ins.GetComponentInChildren<Text>().text = infoStack.Dequeue().info;
+        ins.GetComponentInChildren<Text>().text = infoQueue.Dequeue().info;
         ins.SetActive(true);
     }
     [ContextMenu("Test")]
