@@ -59,7 +59,6 @@ namespace People
             }
             foreach (var targetObj in targetObjs_SelfIfNull)
             {
-                Vector3 posAfter = targetObj.transform.position;
                 // Offset from the source pivot. With the source at 0, the object at 2, and the
                 // target at 10, the new x is 12.
                 Vector3 posDist = targetObj.transform.position - sourcePos_SelfIfNull.position;
@@ -67,22 +66,18 @@ namespace People
                 Vector3 posDistMid = Vector3.zero;
                 if (x)
                 {
-                    posAfter.x = targetPos.position.x;
                     posDistMid.x = posDist.x;
                 }
                 if (y)
                 {
-                    posAfter.y = targetPos.position.y;
                     posDistMid.y = posDist.y;
                 }
                 if (z)
                 {
-                    posAfter.z = targetPos.position.z;
                     posDistMid.z = posDist.z;
                 }
                 print(posDistMid);
-                // posAfter is unused. The object sits at targetPos, and only the checked axes add
-                // back their offset.
+                // The object sits at targetPos, and only the checked axes add back their offset.
                 targetObj.transform.position = targetPos.position;
                 targetObj.transform.position += posDistMid;
                 Debug.DrawLine(targetPos.position, targetObj.transform.position, Color.red);
