@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's physics: box and sphere colliders (and the 2D kinds in the XY
 // plane) tested for overlap in world space, trigger messages where one side has a rigidbody and
-// one collider is a trigger, 2D collision messages, OverlapSphere, and 2D impulses. Only what the project and the example call.
+// one collider is a trigger, 2D collision messages, OverlapSphere, and 2D impulses. Only what the
+// project and the example call.
 using System;
 using System.Collections.Generic;
 using System.Linq;
